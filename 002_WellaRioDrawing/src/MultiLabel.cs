@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace WellaRio.Drawing
+{
+    public partial class MultiLabel : IDrawableElement
+    {
+        /// <summary>
+        /// Label texts and colours are matched by index; one brush is made per colour in the
+        /// constructor.
+        /// </summary>
+        Rectangle labelArea;
+        string[] labels;
+        Color[] colors;
+        Font font;
+
+        List<Brush> brushes = new List<Brush>();
+
+        /// <summary>
+        /// Labels too long for their space end in an ellipsis instead of being cut mid-glyph.
+        /// </summary>
+        StringFormat stringFormat = new StringFormat()
+        {
+            Trimming = StringTrimming.EllipsisCharacter
+        };
+
+        public MultiLabel(string[] labels, Color[] colors, Rectangle labelArea, Font font)
+        {
+            this.labelArea = labelArea;
+            this.labels = labels;
+            this.colors = colors;
+            this.font = font;
+
+            foreach (Color c in colors) brushes.Add(new SolidBrush(c));
+
+            Reset();
+        }
+
+        public Axis Axis { get; set; }
+
+        public Color Color { get; set; }
+
+        public void Reset()
+        {
+        }
+
+        public void Refresh()
+        {
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Drawing;
+
+namespace WellaRio.Drawing
+{
+    /// <summary>
+    /// One bar drawn around a single chart point, centred on its x pixel.
+    /// </summary>
+    public class VerticalBar : IDrawableElement
+    {
+        private ChartPoint chartPoint;
+        private bool fromXAxis;
+
+        public VerticalBar(ChartPoint chartPoint, bool fromXAxis, Color color, Axis axis)
+        {
+            this.Axis = axis;
+            Color = color;
+            this.chartPoint = chartPoint;
+            this.fromXAxis = fromXAxis;
+            Reset();
+        }
+
+        public Axis Axis { get; set; }
+
+        public Color Color { get; set; }
+
+        public void Reset()
+        {
+        }
+
+        public void Refresh()
+        {
+        }
+
+        public void Paint(Graphics g)
+        {
+            SolidBrush brush = new SolidBrush(Color);
+
+            int x = Axis.GetX(chartPoint.x, true);
+            // A bar landing exactly on the left or right edge of the axis area is skipped, so
+            // half-bars are not drawn over the border.
+            if (x == Axis.r.X || x == Axis.r.Right) return;
+            // Bar width is half the x scale, forced odd so it centres on x, and capped at 23.
+            // Example: xScale 10 gives 5; xScale 12 gives 6, then 7.
+            int bw = (int)Math.Round(Axis.xScale / 2);
+            if (bw % 2 == 0) bw++;
+            if (bw > 23) bw = 23;
+            Rectangle r;
+            // Volume bars run from the point down; the Bottom height overshoots the area and is
+            // clipped by the graphics.
+            if (fromXAxis)
+            {
+                int y = Axis.GetY(chartPoint.y, true);
+                r = new Rectangle(x - bw / 2, y, bw, Axis.r.Bottom);
+            }
+            else
+            {
+                // Oscillator bars span between the value and zero, so negative values hang below
+                // the zero line.
+                int y = Axis.GetY(chartPoint.y, true);
+                int yAxis = Axis.GetY(0, true);
+                r = new Rectangle(x - bw / 2, Math.Min(y, yAxis), bw, Math.Abs(yAxis - y));
+            }
+            // A zero-height bar, such as a value of exactly zero, is not filled.
+            if (r.Height != 0) g.FillRectangle(brush, r.X, r.Y, r.Width, r.Height);
+        }
+    }
+}
