@@ -47,5 +47,23 @@ namespace WellaRio.Drawing
         public void Refresh()
         {
         }
+
+        /// <summary>
+        /// Draws the labels side by side from the left of labelArea, each in its colour; the one
+        /// that reaches the right edge is trimmed and those after it are left out.
+        /// </summary>
+        public void Paint(Graphics g)
+        {
+            float x = labelArea.X;
+            for (int i = 0; i < labels.Length && x < labelArea.Right; i++)
+            {
+                if (string.IsNullOrEmpty(labels[i]))
+                    continue;
+                float width = g.MeasureString(labels[i], font).Width;
+                RectangleF area = new RectangleF(x, labelArea.Y, System.Math.Min(width, labelArea.Right - x), labelArea.Height);
+                g.DrawString(labels[i], font, brushes[i], area, stringFormat);
+                x += width + font.Height / 2;
+            }
+        }
     }
 }

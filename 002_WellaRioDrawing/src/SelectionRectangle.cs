@@ -72,6 +72,15 @@ namespace WellaRio.Drawing
 			return Rectangle.Contains(p);
 		}
 
+		/// <summary>
+		/// Dragging moves the second corner, the one opposite the press point.
+		/// </summary>
+		public void Drag(Point p, bool isMouseButtonDown)
+		{
+			if (isMouseButtonDown)
+				p2 = p;
+		}
+
 		public void Reset()
 		{
 			outlinePen = new Pen(Color, 2);

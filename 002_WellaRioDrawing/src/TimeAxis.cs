@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
 
-using TradeLib;
 
 namespace WellaRio.Drawing
 {
@@ -103,7 +102,7 @@ namespace WellaRio.Drawing
 					drawHours = true;
 				drawDays = true;
 			}
-			else if (Axis.barList.Interval == Bar.dayTotalMinutes)
+			else if (Axis.barList.Interval == WellaRio.Bar.dayTotalMinutes)
 			{
 				SizeF labelSize = g.MeasureString(new DateTime(2000, 10, 20).ToString(TimeFormat.VeryShortDatePattern),
 					font);
@@ -118,7 +117,7 @@ namespace WellaRio.Drawing
 					drawMonths = true;
 				drawYears = true;
 			}
-			else if (Axis.barList.Interval == Bar.weekTotalMinutes)
+			else if (Axis.barList.Interval == WellaRio.Bar.weekTotalMinutes)
 			{
 				SizeF labelSize = g.MeasureString(new DateTime(2000, 10, 20).ToString(TimeFormat.VeryShortDatePattern),
 					font);
@@ -153,7 +152,7 @@ namespace WellaRio.Drawing
 			DateTime x;
 			if (interval <= TimeSpan.FromHours(1))
 			{
-				x = Bar.ToBarTime(dateTime, (int) interval.TotalMinutes);
+				x = WellaRio.Bar.ToBarTime(dateTime, (int) interval.TotalMinutes);
 				if (x < dateTime) x += interval;
 			}
 			else
@@ -246,12 +245,12 @@ namespace WellaRio.Drawing
 		{
 			CheckGapEnum checkGapEnum;
 			if (iteration <= TimeSpan.FromHours(1))
-				checkGapEnum = CheckGapEnum.Bars;
+				checkGapEnum = CheckGapEnum.FullCheck;
 			else 
 				if (iteration == TimeSpan.FromDays(1))
-				checkGapEnum = CheckGapEnum.Sessions;
+				checkGapEnum = CheckGapEnum.DayOnly;
 			else
-				checkGapEnum = CheckGapEnum.None;
+				checkGapEnum = CheckGapEnum.NoCheck;
 
 			while (dt <= Axis.xMaximum)
 			{

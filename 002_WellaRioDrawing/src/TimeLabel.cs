@@ -52,12 +52,12 @@ namespace WellaRio.Drawing
 		/// </summary>
 		public void Paint(Graphics g)
 		{
-			int x = Axis.GetX(dateTime, true, CheckGapEnum.None);
+			int x = Axis.GetX(dateTime, true, CheckGapEnum.NoCheck);
 
 			// Times without an axis position draw no label.
 			if (x == 0)
 				return;
-			bool intraDay = interval < Bar.dayTotalMinutes;
+			bool intraDay = interval < WellaRio.Bar.dayTotalMinutes;
 			string s = string.Empty;
 			if (intraDay)
 				s = displayDateTime.ToShortTimeString();

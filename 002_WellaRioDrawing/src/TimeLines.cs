@@ -4,7 +4,6 @@ using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.Linq;
 
-using TradeLib;
 
 namespace WellaRio.Drawing
 {
@@ -89,7 +88,7 @@ namespace WellaRio.Drawing
 
 			// For intraday bars, day lines need at most 5 distinct days; session lines, two per
 			// day, need at most 2 days.
-			if (Axis.barList.Interval < Bar.dayTotalMinutes)
+			if (Axis.barList.Interval < WellaRio.Bar.dayTotalMinutes)
 			{
 				int barCountInDay = Axis.DisplayedList
 					.Select(b => b.dateTime.Date).Distinct().Count();
@@ -101,7 +100,7 @@ namespace WellaRio.Drawing
 				paintMonthLines = true;
 			}
 			else 
-				if (Axis.barList.Interval == Bar.dayTotalMinutes)
+				if (Axis.barList.Interval == WellaRio.Bar.dayTotalMinutes)
 			{
 				int barCount = Axis.DisplayedList.Count;
 				// Daily bars: about 7 per week and 30 per month, e.g. 140 bars / 30 = 4 monthly
@@ -112,7 +111,7 @@ namespace WellaRio.Drawing
 					paintMonthLines = true;
 			}
 			else 
-				if (Axis.barList.Interval == Bar.weekTotalMinutes)
+				if (Axis.barList.Interval == WellaRio.Bar.weekTotalMinutes)
 			{
 				int barCountInMonth = Axis.DisplayedList.Select(b => b.dateTime.Year
 					* 100 + b.dateTime.Month).Distinct().Count();

@@ -115,7 +115,7 @@ namespace WellaRio.Indicators
             {
                 // The running SMA update uses the previous mean, the new close and the value
                 // Period1 bars back.
-                decimal middleValue = SMA.Compute(middleBandValues[index - 1], obl[index].Close, middleBandValues[index - Period1], Period1);
+                decimal middleValue = SMA.Compute(middleBandValues[index - 1], obl[index].Close, obl[index - Period1].Close, Period1);
                 middleBandValues[index] = middleValue;
 
                 decimal stddev = StdDev(index);

@@ -5,7 +5,6 @@ using WellaRio;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using TradeLib;
 using WellaRio.Drawing;
 using System.Xml.Serialization;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using WellaRio;
 using System.ComponentModel;
 using System.Drawing;
-using TradeLib;
 using WellaRio.Drawing;
 using System.Drawing.Drawing2D;
 using System.Xml.Serialization;

@@ -5,7 +5,6 @@ using System.Drawing.Drawing2D;
 using System.ComponentModel;
 using System.Xml.Serialization;
 
-using TradeLib;
 using WellaRio.Drawing;
 
 namespace WellaRio.Indicators

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using WellaRio;
-using TradeLib;
 using System.ComponentModel;
 using System.Drawing;
 using WellaRio.Drawing;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using WellaRio;
 using System.ComponentModel;
-using TradeLib;
 using System.Drawing;
 using WellaRio.Drawing;
 using System.Drawing.Drawing2D;

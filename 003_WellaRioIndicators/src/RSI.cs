@@ -6,9 +6,6 @@ using System.Linq;
 using System;
 using System.Drawing.Design;
 using WellaRio.Drawing;
-using WellaRio.TradingPlatform.Indicators;
-using TradeLib;
-using WellaRio.Collections;
 using System.Xml.Serialization;
 
 namespace WellaRio.Indicators

@@ -6,7 +6,6 @@ using System.Linq;
 using System.ComponentModel;
 using System.Xml.Serialization;
 
-using TradeLib;
 using WellaRio.Drawing;
 
 namespace WellaRio.Indicators

@@ -37,7 +37,7 @@ namespace WellaRio
             AxisTypeEnum yAxisType,
             bool useLocalTimeZone)
         {
-            if (yAxisType == AxisTypeEnum.DecimalLinear)
+            if (yAxisType != AxisTypeEnum.DecimalLogaritmic)
             {
                 this.yAxis = new DecimalLinearAxis(y, yRange, r);
             }
@@ -218,7 +218,7 @@ namespace WellaRio
             return this.GetX(x, fitInRange, CheckGapEnum.NoCheck);
         }
 
-        public int GetXValueNormalized(int x, bool fitInRange)
+        public int GetXValueNormalized(int x, bool fitInRange = true)
         {
 
             if (fitInRange && x < this.r.X)
@@ -267,7 +267,7 @@ namespace WellaRio
             return this.yAxis.GetY(y, fitInRange);
         }
 
-        public decimal GetYValue(int y, bool fitInRange)
+        public decimal GetYValue(int y, bool fitInRange = true)
         {
             return this.yAxis.GetYValue(y, fitInRange);
         }
@@ -277,7 +277,7 @@ namespace WellaRio
             return new Point(this.GetX(p.x, fitInRange), this.GetY(p.y, fitInRange));
         }
 
-        public ChartPoint Get(Point p, bool fitInRange)
+        public ChartPoint Get(Point p, bool fitInRange = true)
         {
             return new ChartPoint(this.GetXValue(p.X, fitInRange), this.GetYValue(p.Y, fitInRange));
         }

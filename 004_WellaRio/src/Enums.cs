@@ -61,3 +61,19 @@ namespace WellaRio
         FullCheck = 2
     }
 }
+
+namespace WellaRio
+{
+    /// <summary>
+    /// Maps a number to the member of enum T with that value.
+    /// </summary>
+    public static class Enum<T> where T : struct
+    {
+        public static T FromValue(int value, T fallback)
+        {
+            if (Enum.IsDefined(typeof(T), value))
+                return (T)Enum.ToObject(typeof(T), value);
+            return fallback;
+        }
+    }
+}

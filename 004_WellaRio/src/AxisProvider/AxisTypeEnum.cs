@@ -8,6 +8,7 @@ namespace WellaRio.AxisProvider
         Time,
         Volume,
         DecimalLinear,
-        DecimalLogaritmic
+        DecimalLogaritmic,
+        Indicator
     }
 }
