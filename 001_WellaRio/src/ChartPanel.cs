@@ -119,7 +119,7 @@ namespace WellaRio
             if (Window.IsBackFilling || Window.BarList.GetNotEmptyCount() == 0)
             {
                 elements.Add(new BackFillLabel(Window.ForeColor,
-                                               Settings.Default.colorScheme.axisColor,
+                                               Properties.Settings.Default.colorScheme.axisColor,
                                                Window.Font, this.ClientRectangle, Window.Text));
                 return;
             }
@@ -127,14 +127,14 @@ namespace WellaRio
             //Create all the drawable elements
 
             if (Properties.Settings.Default.drawGridHorizontal)
-                elements.Add(new ValueLines(this.axis, Window.Font, Settings.Default.colorScheme.axisColor));
+                elements.Add(new ValueLines(this.axis, Window.Font, Properties.Settings.Default.colorScheme.axisColor));
 
             if (Properties.Settings.Default.drawGridVertical)
-                elements.Add(new TimeLines(this.axis, Settings.Default.colorScheme.axisColor, Window.Chart.Security));
+                elements.Add(new TimeLines(this.axis, Properties.Settings.Default.colorScheme.axisColor, Window.Chart.Security));
 
             // Elements are drawn in list order, so whichever of bars and indicators is added
             // second is painted over the first.
-            if (Settings.Default.drawChartFirst)
+            if (Properties.Settings.Default.drawChartFirst)
             {
                 this.AddBarList();
                 this.AddIndicators();
@@ -161,13 +161,13 @@ namespace WellaRio
 
             //Set the value axis if needed
             if (Properties.Settings.Default.drawPriceAxis)
-                elements.Add(new ValueAxis(this.valueAxisRect, axis, Window.ForeColor, Window.BackColor, Settings.Default.colorScheme.axisColor, Window.Font));
+                elements.Add(new ValueAxis(this.valueAxisRect, axis, Window.ForeColor, Window.BackColor, Properties.Settings.Default.colorScheme.axisColor, Window.Font));
 
             //Set the time axis if needed
             if (Properties.Settings.Default.drawTimeAxis)
-                elements.Add(new TimeAxis(this.timeAxisRect, axis, Window.ForeColor, Window.BackColor, Settings.Default.colorScheme.axisColor, Window.Font));
+                elements.Add(new TimeAxis(this.timeAxisRect, axis, Window.ForeColor, Window.BackColor, Properties.Settings.Default.colorScheme.axisColor, Window.Font));
             
-            elements.Add(new ChartRectangle(axis, Settings.Default.colorScheme.axisColor));
+            elements.Add(new ChartRectangle(axis, Properties.Settings.Default.colorScheme.axisColor));
 
             //Add all the Indicators Values Labels
             List<string> indNames = new List<string>();

@@ -118,7 +118,7 @@ namespace WellaRio
             valueAxisRect = new Rectangle(new Point(chartRect.Right, chartRect.Y), new Size(rightBorder, chartRect.Height));
             // This is a placeholder axis from 0 with a span of 100. Indicators refresh against it
             // before their value range is known.
-            axis = new Axis(Window.DateTime, 0, Window.BarCount, 100, chartRect, Window.BarList, AxisProvider.AxisTypeEnum.Indicator, Settings.Default.drawLocalTimes);
+            axis = new Axis(Window.DateTime, 0, Window.BarCount, 100, chartRect, Window.BarList, AxisProvider.AxisTypeEnum.Indicator, Properties.Settings.Default.drawLocalTimes);
             elements.Clear();
 
             // Calculate axis
@@ -127,8 +127,8 @@ namespace WellaRio
                 return;
             }
 
-            if (Settings.Default.drawGridHorizontal)
-                elements.Add(new ValueLines(axis, Window.Font, Settings.Default.colorScheme.axisColor));
+            if (Properties.Settings.Default.drawGridHorizontal)
+                elements.Add(new ValueLines(axis, Window.Font, Properties.Settings.Default.colorScheme.axisColor));
 
             foreach (IIndicator indicator in indicators)
             {
@@ -157,7 +157,7 @@ namespace WellaRio
             // The axis is rebuilt with the real range. For values from 20 to 80, it starts at 20
             // with a span of 60. Every element built under the placeholder axis is rebound to it
             // and reset below.
-            axis = new Axis(Window.DateTime, min, Window.BarCount, max - min, chartRect, Window.BarList, AxisProvider.AxisTypeEnum.Indicator, Settings.Default.drawLocalTimes);
+            axis = new Axis(Window.DateTime, min, Window.BarCount, max - min, chartRect, Window.BarList, AxisProvider.AxisTypeEnum.Indicator, Properties.Settings.Default.drawLocalTimes);
             foreach (IDrawableElement element in elements)
             {
                 element.Axis = axis;
@@ -174,9 +174,9 @@ namespace WellaRio
 
             // Add some basic elements
             elements.Add(new ChartOuterBackground(ClientRectangle, axis, Window.BackColor));
-            if (Settings.Default.drawPriceAxis)
-                elements.Add(new ValueAxis(valueAxisRect, axis, Window.ForeColor, Window.BackColor, Settings.Default.colorScheme.axisColor, Window.Font));
-            elements.Add(new ChartRectangle(axis, Settings.Default.colorScheme.axisColor));
+            if (Properties.Settings.Default.drawPriceAxis)
+                elements.Add(new ValueAxis(valueAxisRect, axis, Window.ForeColor, Window.BackColor, Properties.Settings.Default.colorScheme.axisColor, Window.Font));
+            elements.Add(new ChartRectangle(axis, Properties.Settings.Default.colorScheme.axisColor));
 
             // Indicator values label
             List<string> valueLabelList = new List<string>();

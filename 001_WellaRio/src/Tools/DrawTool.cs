@@ -52,7 +52,7 @@ namespace WellaRio.Tools
                         ChartPoint chartPoint = Axis.Get( point );
                         // The created type must have a constructor that matches these seven
                         // arguments, or CreateInstance throws.
-                        ICustomElement customElement = (ICustomElement)Activator.CreateInstance( Window.SelectedEditTool, new object[] { chartPoint, chartPoint, Settings.Default.colorScheme, Settings.Default.defaultEditToolWidth, System.Drawing.Drawing2D.DashStyle.Solid, Axis, Window.Font } );
+                        ICustomElement customElement = (ICustomElement)Activator.CreateInstance( Window.SelectedEditTool, new object[] { chartPoint, chartPoint, Properties.Settings.Default.colorScheme, Properties.Settings.Default.defaultEditToolWidth, System.Drawing.Drawing2D.DashStyle.Solid, Axis, Window.Font } );
 
                         ToolElement = customElement;
                         SimpleStudyElement = customElement;

@@ -37,7 +37,7 @@ namespace WellaRio.Tools
                 {
                     isFirstTime = false;
                     // Starts a zero-size rectangle anchored at the press point.
-                    ToolElement = new SelectionRectangle( point, point, Settings.Default.colorScheme.axisColor, Axis );
+                    ToolElement = new SelectionRectangle( point, point, Properties.Settings.Default.colorScheme.axisColor, Axis );
                 }
                 else
                 {

@@ -45,7 +45,7 @@ namespace WellaRio.Tools
                     start.Y = Axis.r.Y;
                     end.Y = Axis.r.Bottom;
 
-                    ToolElement = new SelectionRectangle( start, end, Settings.Default.colorScheme.axisColor, Axis );
+                    ToolElement = new SelectionRectangle( start, end, Properties.Settings.Default.colorScheme.axisColor, Axis );
                 }
                 else
                 {

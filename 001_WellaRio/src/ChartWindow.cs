@@ -1,0 +1,608 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using WellaRio.AxisProvider;
+using WellaRio.Drawing;
+using WellaRio.Indicators;
+using WellaRio.Settings;
+
+namespace WellaRio
+{
+    /// <summary>
+    /// The window that shows one security's chart: a ChartPanel over any IndicatorPanels. It is the
+    /// program's strategy: it takes the contract details, the backfill and, while the chart is kept
+    /// updated, the ticks of its security from the data feed.
+    /// </summary>
+    public class ChartWindow : Form, IStrategy
+    {
+        private enum BackFillState
+        {
+            Idle,
+            WaitingTurn,
+            AwaitingDetails,
+            BackFilling
+        }
+
+        // One window at a time asks for contract details and backfills, as the feed answers
+        // details to the last asker and drops a second backfill.
+        private static ChartWindow busyWindow;
+
+        public BarDisplayEnum chartType = BarDisplayEnum.Candlestick;
+        public AxisTypeEnum yAxisType = AxisTypeEnum.DecimalLinear;
+
+        private int timeFrame = 5;
+        private Duration duration = Duration.Week;
+        private bool keepChartUpdated;
+        private bool detailsKnown;
+        private BackFillState state = BackFillState.WaitingTurn;
+
+        // visible part of the chart: bars from firstBar on, prices from price up
+        private bool timeZoomed;
+        private bool priceZoomed;
+        private int firstBar;
+        private int barCount = 100;
+        private decimal price;
+        private decimal priceRange = 100;
+
+        private List<IndicatorPanel> indicatorPanels = new List<IndicatorPanel>();
+
+        private System.ComponentModel.IContainer components;
+        private ToolStrip toolStrip;
+        private ToolStripComboBox timeFrameComboBox;
+        private ToolStripComboBox durationComboBox;
+        private ToolStripComboBox chartTypeComboBox;
+        private ToolStripComboBox axisTypeComboBox;
+        private ToolStripButton keepUpdatedButton;
+        private Panel panelsContainer;
+        private ChartPanel chartPanel;
+        private Timer backFillTimer;
+
+        public ChartWindow(Security security)
+        {
+            InitializeComponent();
+
+            Security = security;
+            Text = security.ToString();
+            Chart = new Chart(security, timeFrame);
+            Server = TWSServer.Instance;
+
+            FillComboBox(durationComboBox, duration, new object[] { Duration.Day, Duration.TwoDays, Duration.Week, Duration.Month, Duration.ThreeMonths, Duration.Year },
+                "1 day", "2 days", "1 week", "1 month", "3 months", "1 year");
+            FillComboBox(chartTypeComboBox, chartType, new object[] { BarDisplayEnum.OHLC, BarDisplayEnum.Candlestick, BarDisplayEnum.Line },
+                "OHLC", "Candlestick", "Line");
+            FillComboBox(axisTypeComboBox, yAxisType, new object[] { AxisTypeEnum.DecimalLinear, AxisTypeEnum.DecimalLogaritmic },
+                "Linear", "Logarithmic");
+
+            chartPanel.Window = this;
+            ApplySettings();
+
+            durationComboBox.SelectedIndexChanged += durationComboBox_SelectedIndexChanged;
+            chartTypeComboBox.SelectedIndexChanged += chartTypeComboBox_SelectedIndexChanged;
+            axisTypeComboBox.SelectedIndexChanged += axisTypeComboBox_SelectedIndexChanged;
+            timeFrameComboBox.SelectedIndexChanged += timeFrameComboBox_SelectedIndexChanged;
+            keepUpdatedButton.CheckedChanged += keepUpdatedButton_CheckedChanged;
+        }
+
+        #region Chart state used by the panels and the tools
+
+        public Chart Chart { get; set; }
+
+        public BarList BarList
+        {
+            get { return Chart[timeFrame]; }
+        }
+
+        /// <summary>
+        /// Bar interval in minutes, one of the settings' time frames; a new one is backfilled.
+        /// </summary>
+        public int TimeFrame
+        {
+            get { return timeFrame; }
+            set { SelectValue(timeFrameComboBox, value); }
+        }
+
+        /// <summary>
+        /// How far back the backfill reaches; a new one is backfilled.
+        /// </summary>
+        public Duration Duration
+        {
+            get { return duration; }
+            set { SelectValue(durationComboBox, value); }
+        }
+
+        public bool KeepChartUpdated
+        {
+            get { return keepChartUpdated; }
+            set { keepUpdatedButton.Checked = value; }
+        }
+
+        /// <summary>
+        /// Time of the first visible bar.
+        /// </summary>
+        public DateTime DateTime
+        {
+            get { return BarList.Count > firstBar ? BarList[firstBar].dateTime : DateTime.MinValue; }
+        }
+
+        /// <summary>
+        /// Lowest visible price.
+        /// </summary>
+        public decimal Price
+        {
+            get { return price; }
+        }
+
+        public int BarCount
+        {
+            get { return barCount; }
+        }
+
+        public decimal PriceRange
+        {
+            get { return priceRange; }
+        }
+
+        public bool IsBackFilling
+        {
+            get { return state != BackFillState.Idle; }
+        }
+
+        /// <summary>
+        /// The simple study that the draw tool places, or null for none.
+        /// </summary>
+        public Type SelectedEditTool { get; set; }
+
+        public ChartPanel ChartPanel
+        {
+            get { return chartPanel; }
+        }
+
+        public List<IndicatorPanel> IndicatorPanels
+        {
+            get { return indicatorPanels; }
+        }
+
+        #endregion
+
+        #region View
+
+        /// <summary>
+        /// Shows bars x to x + dx - 1, with the price range fitted to them.
+        /// </summary>
+        public void ZoomIn(int x, int dx)
+        {
+            timeZoomed = true;
+            priceZoomed = false;
+            firstBar = Math.Max(0, x);
+            barCount = Math.Max(2, dx);
+            Redraw();
+        }
+
+        /// <summary>
+        /// Shows bars x to x + dx - 1 and prices y to y + dy.
+        /// </summary>
+        public void ZoomIn(int x, int dx, decimal y, decimal dy)
+        {
+            timeZoomed = true;
+            priceZoomed = dy > 0;
+            firstBar = Math.Max(0, x);
+            barCount = Math.Max(2, dx);
+            if (priceZoomed)
+            {
+                price = y;
+                priceRange = dy;
+            }
+            Redraw();
+        }
+
+        /// <summary>
+        /// Back to the latest bars; the price range is fitted again unless onlyTime is set.
+        /// </summary>
+        public void ZoomOut(bool onlyTime)
+        {
+            timeZoomed = false;
+            if (!onlyTime)
+                priceZoomed = false;
+            Redraw();
+        }
+
+        private void UpdateView()
+        {
+            BarList barList = BarList;
+            if (!timeZoomed)
+            {
+                barCount = Math.Max(20, (chartPanel.ClientSize.Width - ChartPanel.leftBorder - ChartPanel.rightBorder) / 7);
+                firstBar = Math.Max(0, barList.GetNotEmptyCount() - barCount);
+            }
+            firstBar = Math.Min(firstBar, Math.Max(0, barList.Count - 1));
+            if (priceZoomed)
+                return;
+
+            List<Bar> bars = barList.Get(firstBar, barCount).Where(b => !b.IsEmpty()).ToList();
+            if (bars.Count == 0)
+                return;
+            decimal low = bars.Min(b => b.Low);
+            decimal high = bars.Max(b => b.High);
+            // A twentieth of the range is left free above and below the bars.
+            decimal margin = high > low ? (high - low) / 20 : Math.Max(Math.Abs(high) / 100, 0.01m);
+            price = low - margin;
+            priceRange = high - low + 2 * margin;
+        }
+
+        /// <summary>
+        /// Rebuilds every panel for the current data and view.
+        /// </summary>
+        public void Redraw()
+        {
+            UpdateView();
+            chartPanel.Reset(false);
+            indicatorPanels.ForEach(p => p.Reset(false));
+        }
+
+        public void ApplySettings()
+        {
+            ForeColor = Properties.Settings.Default.colorScheme.foreColor;
+            BackColor = Properties.Settings.Default.colorScheme.backColor;
+            toolStrip.ForeColor = System.Drawing.SystemColors.ControlText;
+
+            timeFrameComboBox.SelectedIndexChanged -= timeFrameComboBox_SelectedIndexChanged;
+            var timeFrames = Properties.Settings.Default.timeFrames.OrderBy(tf => tf.interval).ToList();
+            FillComboBox(timeFrameComboBox, timeFrame, timeFrames.Select(tf => (object)tf.interval).ToArray(), timeFrames.Select(tf => tf.displayName).ToArray());
+            timeFrameComboBox.SelectedIndexChanged += timeFrameComboBox_SelectedIndexChanged;
+
+            Redraw();
+        }
+
+        public void RemovePanel(IndicatorPanel panel)
+        {
+            indicatorPanels.Remove(panel);
+            panelsContainer.Controls.Remove(panel);
+            panel.Dispose();
+            Redraw();
+        }
+
+        #endregion
+
+        #region Toolbar
+
+        private static void FillComboBox(ToolStripComboBox comboBox, object selected, object[] values, params string[] texts)
+        {
+            comboBox.Items.Clear();
+            for (int i = 0; i < values.Length; i++)
+                comboBox.Items.Add(new ComboBoxItem() { Value = values[i], Text = texts[i], Selectable = true });
+            comboBox.ComboBox.DisplayMember = "Text";
+            SelectValue(comboBox, selected);
+        }
+
+        private static void SelectValue(ToolStripComboBox comboBox, object value)
+        {
+            comboBox.SelectedItem = comboBox.Items.Cast<ComboBoxItem>().FirstOrDefault(i => i.Value.Equals(value));
+        }
+
+        private static object SelectedValue(ToolStripComboBox comboBox)
+        {
+            return ((ComboBoxItem)comboBox.SelectedItem).Value;
+        }
+
+        private void timeFrameComboBox_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if ((int)SelectedValue(timeFrameComboBox) == timeFrame)
+                return;
+            timeFrame = (int)SelectedValue(timeFrameComboBox);
+            Chart.AddBarList(timeFrame);
+            timeZoomed = false;
+            priceZoomed = false;
+            StartBackFill();
+        }
+
+        private void durationComboBox_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            duration = (Duration)SelectedValue(durationComboBox);
+            StartBackFill();
+        }
+
+        private void chartTypeComboBox_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            chartType = (BarDisplayEnum)SelectedValue(chartTypeComboBox);
+            Redraw();
+        }
+
+        private void axisTypeComboBox_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            yAxisType = (AxisTypeEnum)SelectedValue(axisTypeComboBox);
+            Redraw();
+        }
+
+        private void keepUpdatedButton_CheckedChanged(object sender, EventArgs e)
+        {
+            keepChartUpdated = keepUpdatedButton.Checked;
+            if (!keepChartUpdated)
+                Server.UnsubscribeTicks(this);
+            else if (!IsBackFilling)
+                Server.SubscribeTicks(this);
+        }
+
+        #endregion
+
+        #region Data feed
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            TWSServer.Instance.AddStrategy(this);
+            TWSServer.Instance.ErrorMessage += Server_ErrorMessage;
+            StartBackFill();
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            TWSServer.Instance.ErrorMessage -= Server_ErrorMessage;
+            backFillTimer.Stop();
+            Server.UnsubscribeTicks(this);
+            if (busyWindow == this)
+            {
+                Server.UnsubscribeHistoricalData(this);
+                busyWindow = null;
+            }
+            base.OnFormClosed(e);
+        }
+
+        /// <summary>
+        /// Loads the time frame's bars for the chosen duration again, once the feed is free.
+        /// </summary>
+        public void StartBackFill()
+        {
+            Server.UnsubscribeTicks(this);
+            if (state == BackFillState.Idle)
+                state = BackFillState.WaitingTurn;
+            Redraw();
+            TryStartBackFill();
+            backFillTimer.Enabled = state == BackFillState.WaitingTurn;
+        }
+
+        private void backFillTimer_Tick(object sender, EventArgs e)
+        {
+            TryStartBackFill();
+            backFillTimer.Enabled = state == BackFillState.WaitingTurn;
+        }
+
+        private void TryStartBackFill()
+        {
+            if (state != BackFillState.WaitingTurn || !IsHandleCreated || busyWindow != null || Server.IsBackFilling)
+                return;
+            busyWindow = this;
+            if (detailsKnown)
+                SubscribeHistoricalData();
+            else
+            {
+                state = BackFillState.AwaitingDetails;
+                RequestContractDetails();
+            }
+        }
+
+        private void SubscribeHistoricalData()
+        {
+            state = BackFillState.BackFilling;
+            // A new chart takes the session hours of the security, and its bar lists start empty.
+            Chart = new Chart(Security, timeFrame);
+            foreach (IIndicator indicator in chartPanel.Indicators.Concat(indicatorPanels.SelectMany(p => p.Indicators)))
+            {
+                indicator.Chart = Chart;
+                if (indicator.BaseInterval != 0)
+                    Chart.AddBarList(indicator.BaseInterval);
+            }
+            RequestedHistoricalBarInterval = timeFrame;
+            Server.SubscribeHistoricalData(this, TWSServer.GetMarketTime(Security.TimeZone), timeFrame, duration, false);
+        }
+
+        private void EndBackFill()
+        {
+            state = BackFillState.Idle;
+            busyWindow = null;
+            if (keepChartUpdated)
+                Server.SubscribeTicks(this);
+            Redraw();
+        }
+
+        private void Server_ErrorMessage(object sender, ErrorMessageEventArgs e)
+        {
+            if (!e.backFillEnd)
+                return;
+            OnUiThread(() =>
+            {
+                if (busyWindow != this)
+                    return;
+                Server.UnsubscribeHistoricalData(this);
+                EndBackFill();
+            });
+        }
+
+        /// <summary>
+        /// The feed answers on its own threads; the chart is changed on the window's.
+        /// </summary>
+        private void OnUiThread(Action action)
+        {
+            try
+            {
+                if (IsHandleCreated && !IsDisposed)
+                    BeginInvoke(action);
+            }
+            catch (InvalidOperationException)
+            {
+            }
+        }
+
+        #endregion
+
+        #region IStrategy
+
+        public Security Security { get; set; }
+
+        public ITradeServer Server { get; set; }
+
+        public int RequestedHistoricalBarInterval { get; set; }
+
+        public bool IsActive
+        {
+            get { return false; }
+        }
+
+        public void StartTrading()
+        {
+        }
+
+        public void StopTrading()
+        {
+        }
+
+        public void RecieveTick(Tick t)
+        {
+            OnUiThread(() =>
+            {
+                if (IsBackFilling)
+                    return;
+                Chart.NewTick(t);
+                Redraw();
+            });
+        }
+
+        public void RecieveHistoricalBar(Bar b)
+        {
+            OnUiThread(() =>
+            {
+                if (state != BackFillState.BackFilling)
+                    return;
+                if (b != null)
+                    Chart.NewBar(b);
+                else
+                    EndBackFill();
+            });
+        }
+
+        public void UpdatePosition(int position)
+        {
+        }
+
+        public void RequestContractDetails()
+        {
+            Server.RequestContractDetails(this);
+        }
+
+        public void RecieveContractDetails(string description, string tradingHours, string liquidHours, string timeZoneAbbreviation)
+        {
+            OnUiThread(() =>
+            {
+                if (state != BackFillState.AwaitingDetails)
+                    return;
+                Security.Description = description;
+                Security.SetTradingHours(tradingHours);
+                Security.SetLiquidHours(liquidHours);
+                detailsKnown = true;
+                if (!string.IsNullOrEmpty(description) && description != Security.Symbol)
+                    Text = string.Format("{0} - {1}", Security, description);
+                SubscribeHistoricalData();
+            });
+        }
+
+        #endregion
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null)
+                components.Dispose();
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            this.toolStrip = new System.Windows.Forms.ToolStrip();
+            this.timeFrameComboBox = new System.Windows.Forms.ToolStripComboBox();
+            this.durationComboBox = new System.Windows.Forms.ToolStripComboBox();
+            this.chartTypeComboBox = new System.Windows.Forms.ToolStripComboBox();
+            this.axisTypeComboBox = new System.Windows.Forms.ToolStripComboBox();
+            this.keepUpdatedButton = new System.Windows.Forms.ToolStripButton();
+            this.panelsContainer = new System.Windows.Forms.Panel();
+            this.chartPanel = new WellaRio.ChartPanel();
+            this.backFillTimer = new System.Windows.Forms.Timer(this.components);
+            this.toolStrip.SuspendLayout();
+            this.panelsContainer.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // toolStrip
+            // 
+            this.toolStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.timeFrameComboBox,
+            this.durationComboBox,
+            this.chartTypeComboBox,
+            this.axisTypeComboBox,
+            this.keepUpdatedButton});
+            this.toolStrip.Name = "toolStrip";
+            // 
+            // timeFrameComboBox
+            // 
+            this.timeFrameComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.timeFrameComboBox.Name = "timeFrameComboBox";
+            this.timeFrameComboBox.Size = new System.Drawing.Size(90, 25);
+            this.timeFrameComboBox.ToolTipText = "Time frame";
+            // 
+            // durationComboBox
+            // 
+            this.durationComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.durationComboBox.Name = "durationComboBox";
+            this.durationComboBox.Size = new System.Drawing.Size(100, 25);
+            this.durationComboBox.ToolTipText = "Backfill duration";
+            // 
+            // chartTypeComboBox
+            // 
+            this.chartTypeComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.chartTypeComboBox.Name = "chartTypeComboBox";
+            this.chartTypeComboBox.Size = new System.Drawing.Size(110, 25);
+            this.chartTypeComboBox.ToolTipText = "Chart type";
+            // 
+            // axisTypeComboBox
+            // 
+            this.axisTypeComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.axisTypeComboBox.Name = "axisTypeComboBox";
+            this.axisTypeComboBox.Size = new System.Drawing.Size(110, 25);
+            this.axisTypeComboBox.ToolTipText = "Price axis";
+            // 
+            // keepUpdatedButton
+            // 
+            this.keepUpdatedButton.CheckOnClick = true;
+            this.keepUpdatedButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.keepUpdatedButton.Name = "keepUpdatedButton";
+            this.keepUpdatedButton.Text = "Keep updated";
+            this.keepUpdatedButton.ToolTipText = "Keep the chart updated";
+            // 
+            // panelsContainer
+            // 
+            this.panelsContainer.Controls.Add(this.chartPanel);
+            this.panelsContainer.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.panelsContainer.Name = "panelsContainer";
+            // 
+            // chartPanel
+            // 
+            this.chartPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.chartPanel.Name = "chartPanel";
+            // 
+            // backFillTimer
+            // 
+            this.backFillTimer.Interval = 300;
+            this.backFillTimer.Tick += new System.EventHandler(this.backFillTimer_Tick);
+            // 
+            // ChartWindow
+            // 
+            this.ClientSize = new System.Drawing.Size(800, 500);
+            this.Controls.Add(this.panelsContainer);
+            this.Controls.Add(this.toolStrip);
+            this.Name = "ChartWindow";
+            this.toolStrip.ResumeLayout(false);
+            this.toolStrip.PerformLayout();
+            this.panelsContainer.ResumeLayout(false);
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+    }
+}
