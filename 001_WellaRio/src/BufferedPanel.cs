@@ -27,6 +27,10 @@ namespace WellaRio
         protected ICustomElement mouseOverElement;
         protected bool menuIsShowing;
 
+        // the tool of the mouse button held down, from press to release
+        private ITool activeTool;
+        private MouseButtons activeButton;
+
         public BufferedPanel()
         {
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint, true);
@@ -84,7 +88,116 @@ namespace WellaRio
             base.OnPaint(e);
             foreach (IDrawableElement element in elements.ToList())
                 element.Paint(e.Graphics);
+            if (activeTool != null && activeTool.ToolElement != null)
+                activeTool.ToolElement.Paint(e.Graphics);
         }
+
+        #region Mouse
+
+        /// <summary>
+        /// The tool that the settings give the button, if this panel allows it.
+        /// </summary>
+        private Type GetToolType(MouseButtons button)
+        {
+            string name = null;
+            if (button == MouseButtons.Left)
+                name = Properties.Settings.Default.lmbToolType;
+            else if (button == MouseButtons.Middle)
+                name = Properties.Settings.Default.mmbToolType;
+            else if (button == MouseButtons.Right)
+                name = Properties.Settings.Default.rmbToolType;
+            Type type = string.IsNullOrEmpty(name) ? null : Type.GetType(name);
+            return type != null && IsToolEnabled(type) ? type : null;
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            if (e.Button == MouseButtons.Right)
+                ProcessContextMenu();
+            if (activeTool != null || axis == null || Window == null || Window.IsBackFilling)
+                return;
+            Type toolType = GetToolType(e.Button);
+            if (toolType == null)
+                return;
+
+            activeTool = (ITool)Activator.CreateInstance(toolType, Window, axis);
+            activeButton = e.Button;
+            activeTool.MouseOverElement = mouseOverElement;
+            Cursor = activeTool.Cursor;
+            activeTool.Use(e.Location.Fit(chartRect), true);
+            Invalidate();
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            if (axis == null)
+                return;
+            if (activeTool != null)
+                activeTool.Use(e.Location.Fit(chartRect), true);
+            else
+                FindMouseOverElement(e.Location);
+            SetCursorElements(e.Location);
+            Invalidate();
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            if (activeTool == null || e.Button != activeButton)
+                return;
+            ITool tool = activeTool;
+            activeTool = null;
+            Cursor = Cursors.Default;
+            tool.Use(e.Location.Fit(chartRect), false);
+            // A study that the tool drew stays on the panel.
+            if (tool.SimpleStudyElement != null)
+            {
+                simpleStudyElements.Add(tool.SimpleStudyElement);
+                Reset(false);
+            }
+            Invalidate();
+        }
+
+        protected override void OnMouseLeave(EventArgs e)
+        {
+            base.OnMouseLeave(e);
+            SetCursorElements(Point.Empty);
+            Invalidate();
+        }
+
+        /// <summary>
+        /// The topmost study under the point; every study learns whether the mouse is over it.
+        /// </summary>
+        private void FindMouseOverElement(Point point)
+        {
+            mouseOverElement = null;
+            foreach (ICustomElement element in elements.OfType<ICustomElement>().ToList())
+                if (element.Contains(point))
+                    mouseOverElement = element;
+        }
+
+        /// <summary>
+        /// Puts the cursor cross, with the price and time at the pointer, into the elements.
+        /// </summary>
+        private void SetCursorElements(Point point)
+        {
+            elements.RemoveAll(e => cursorElements.Contains(e));
+            cursorElements.Clear();
+            if (!Properties.Settings.Default.drawCursorCross || Window == null || Window.IsBackFilling || !chartRect.Contains(point))
+                return;
+
+            Settings.ColorScheme colors = Properties.Settings.Default.colorScheme;
+            cursorElements.Add(new CursorLines(point, axis, colors.axisColor));
+            if (!valueAxisRect.IsEmpty && Properties.Settings.Default.drawPriceAxis)
+                cursorElements.Add(new ValueLabel(axis.GetYValue(point.Y), colors.labelColor, Window.ForeColor, valueAxisRect, axis, Window.Font));
+            if (!timeAxisRect.IsEmpty && Properties.Settings.Default.drawTimeAxis)
+                cursorElements.Add(new TimeLabel(axis.GetXValue(point.X, true), axis.barList.Interval, colors.labelColor, Window.ForeColor, Window.Font, timeAxisRect, axis));
+            elements.AddRange(cursorElements);
+        }
+
+        #endregion
 
         protected override void OnResize(EventArgs eventargs)
         {

@@ -47,6 +47,15 @@ namespace WellaRio
 
         private List<IndicatorPanel> indicatorPanels = new List<IndicatorPanel>();
 
+        // one configured instance of every indicator type, offered when adding an indicator
+        private List<IIndicator> configuredIndicators = IndicatorKnownTypesProvider.GetKnownTypes()
+            .Select(t => (IIndicator)Activator.CreateInstance(t)).ToList();
+        private int selectedAdvancedStudy;
+
+        // the simple studies that the draw tool places
+        private static readonly Type[] simpleStudyTypes = { typeof(FreeLine), typeof(HorizontalLine), typeof(VerticalLine),
+            typeof(FibonacciLines), typeof(PriceLine), typeof(BuyMarker), typeof(SellMarker) };
+
         private System.ComponentModel.IContainer components;
         private ToolStrip toolStrip;
         private ToolStripComboBox timeFrameComboBox;
@@ -54,6 +63,9 @@ namespace WellaRio
         private ToolStripComboBox chartTypeComboBox;
         private ToolStripComboBox axisTypeComboBox;
         private ToolStripButton keepUpdatedButton;
+        private ToolStripComboBox studyComboBox;
+        private ToolStripButton addIndicatorButton;
+        private ToolStripDropDownButton indicatorsDropDownButton;
         private Panel panelsContainer;
         private ChartPanel chartPanel;
         private Timer backFillTimer;
@@ -74,6 +86,9 @@ namespace WellaRio
             FillComboBox(axisTypeComboBox, yAxisType, new object[] { AxisTypeEnum.DecimalLinear, AxisTypeEnum.DecimalLogaritmic },
                 "Linear", "Logarithmic");
 
+            FillComboBox(studyComboBox, typeof(void), new object[] { typeof(void) }.Concat(simpleStudyTypes).ToArray(),
+                new[] { "No study" }.Concat(simpleStudyTypes.Select(t => ((ICustomElement)Activator.CreateInstance(t)).Name)).ToArray());
+
             chartPanel.Window = this;
             ApplySettings();
 
@@ -82,6 +97,9 @@ namespace WellaRio
             axisTypeComboBox.SelectedIndexChanged += axisTypeComboBox_SelectedIndexChanged;
             timeFrameComboBox.SelectedIndexChanged += timeFrameComboBox_SelectedIndexChanged;
             keepUpdatedButton.CheckedChanged += keepUpdatedButton_CheckedChanged;
+            studyComboBox.SelectedIndexChanged += studyComboBox_SelectedIndexChanged;
+            addIndicatorButton.Click += addIndicatorButton_Click;
+            indicatorsDropDownButton.DropDownOpening += indicatorsDropDownButton_DropDownOpening;
         }
 
         #region Chart state used by the panels and the tools
@@ -151,7 +169,24 @@ namespace WellaRio
         /// <summary>
         /// The simple study that the draw tool places, or null for none.
         /// </summary>
-        public Type SelectedEditTool { get; set; }
+        public Type SelectedEditTool
+        {
+            get { return studyComboBox.SelectedIndex > 0 ? (Type)SelectedValue(studyComboBox) : null; }
+            set { SelectValue(studyComboBox, value ?? typeof(void)); }
+        }
+
+        /// <summary>
+        /// The indicators shown, on the chart panel and the indicator panels.
+        /// </summary>
+        public List<IIndicator> Indicators
+        {
+            get { return chartPanel.Indicators.Concat(indicatorPanels.SelectMany(p => p.Indicators)).ToList(); }
+        }
+
+        public List<IIndicator> ConfiguredIndicators
+        {
+            get { return configuredIndicators; }
+        }
 
         public ChartPanel ChartPanel
         {
@@ -254,6 +289,54 @@ namespace WellaRio
             Redraw();
         }
 
+        /// <summary>
+        /// Puts an overlay indicator on the chart panel, and any other in a new panel below it.
+        /// </summary>
+        public void AddIndicator(IIndicator indicator)
+        {
+            indicator.Chart = Chart;
+            bool needsBars = indicator.BaseInterval != 0 && !Chart.HasBarList(indicator.BaseInterval);
+            if (indicator.IsOverlay)
+                chartPanel.AddIndicator(indicator);
+            else
+            {
+                IndicatorPanel panel = new IndicatorPanel();
+                panel.Window = this;
+                panel.Dock = DockStyle.Bottom;
+                panel.Height = 120;
+                indicatorPanels.Add(panel);
+                panelsContainer.Controls.Add(panel);
+                chartPanel.BringToFront();
+                panel.AddIndicator(indicator);
+            }
+            // An indicator on another time frame gets its bars from a new backfill.
+            if (needsBars)
+                StartBackFill();
+            else
+                Redraw();
+        }
+
+        public void RemoveIndicator(IIndicator indicator)
+        {
+            BufferedPanel panel = indicatorPanels.FirstOrDefault(p => p.Indicators.Contains(indicator));
+            (panel ?? chartPanel).RemoveIndicator(indicator);
+        }
+
+        /// <summary>
+        /// Offers every indicator type, starting from the last one chosen; the one configured is
+        /// added, and its settings are offered the next time.
+        /// </summary>
+        public void ShowAddIndicator()
+        {
+            StudyProperties study = new StudyProperties(configuredIndicators[selectedAdvancedStudy].Clone(), configuredIndicators, true);
+            if (study.ShowDialog(this) != DialogResult.OK)
+                return;
+            IIndicator indicator = study.Indicator;
+            selectedAdvancedStudy = configuredIndicators.FindIndex(i => i.GetType() == indicator.GetType());
+            configuredIndicators[selectedAdvancedStudy] = indicator.Clone();
+            AddIndicator(indicator);
+        }
+
         public void RemovePanel(IndicatorPanel panel)
         {
             indicatorPanels.Remove(panel);
@@ -312,6 +395,39 @@ namespace WellaRio
         {
             yAxisType = (AxisTypeEnum)SelectedValue(axisTypeComboBox);
             Redraw();
+        }
+
+        private void studyComboBox_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            // The chart gets the focus back, so the drawing starts at once.
+            chartPanel.Focus();
+        }
+
+        private void addIndicatorButton_Click(object sender, EventArgs e)
+        {
+            ShowAddIndicator();
+        }
+
+        /// <summary>
+        /// Lists the chart's indicators, each with its properties and its removal.
+        /// </summary>
+        private void indicatorsDropDownButton_DropDownOpening(object sender, EventArgs e)
+        {
+            indicatorsDropDownButton.DropDownItems.Clear();
+            foreach (IIndicator indicator in Indicators)
+            {
+                IIndicator shown = indicator;
+                ToolStripMenuItem item = new ToolStripMenuItem(indicator.DisplayName);
+                item.DropDownItems.Add("Properties...", null, (s, a) =>
+                {
+                    new StudyProperties(shown, null, false).ShowDialog(this);
+                    Redraw();
+                });
+                item.DropDownItems.Add("Remove", null, (s, a) => RemoveIndicator(shown));
+                indicatorsDropDownButton.DropDownItems.Add(item);
+            }
+            if (indicatorsDropDownButton.DropDownItems.Count == 0)
+                indicatorsDropDownButton.DropDownItems.Add(new ToolStripMenuItem("No indicators") { Enabled = false });
         }
 
         private void keepUpdatedButton_CheckedChanged(object sender, EventArgs e)
@@ -386,7 +502,7 @@ namespace WellaRio
             state = BackFillState.BackFilling;
             // A new chart takes the session hours of the security, and its bar lists start empty.
             Chart = new Chart(Security, timeFrame);
-            foreach (IIndicator indicator in chartPanel.Indicators.Concat(indicatorPanels.SelectMany(p => p.Indicators)))
+            foreach (IIndicator indicator in Indicators)
             {
                 indicator.Chart = Chart;
                 if (indicator.BaseInterval != 0)
@@ -523,6 +639,9 @@ namespace WellaRio
             this.chartTypeComboBox = new System.Windows.Forms.ToolStripComboBox();
             this.axisTypeComboBox = new System.Windows.Forms.ToolStripComboBox();
             this.keepUpdatedButton = new System.Windows.Forms.ToolStripButton();
+            this.studyComboBox = new System.Windows.Forms.ToolStripComboBox();
+            this.addIndicatorButton = new System.Windows.Forms.ToolStripButton();
+            this.indicatorsDropDownButton = new System.Windows.Forms.ToolStripDropDownButton();
             this.panelsContainer = new System.Windows.Forms.Panel();
             this.chartPanel = new WellaRio.ChartPanel();
             this.backFillTimer = new System.Windows.Forms.Timer(this.components);
@@ -537,7 +656,10 @@ namespace WellaRio
             this.durationComboBox,
             this.chartTypeComboBox,
             this.axisTypeComboBox,
-            this.keepUpdatedButton});
+            this.keepUpdatedButton,
+            this.studyComboBox,
+            this.addIndicatorButton,
+            this.indicatorsDropDownButton});
             this.toolStrip.Name = "toolStrip";
             // 
             // timeFrameComboBox
@@ -576,6 +698,25 @@ namespace WellaRio
             this.keepUpdatedButton.Text = "Keep updated";
             this.keepUpdatedButton.ToolTipText = "Keep the chart updated";
             // 
+            // studyComboBox
+            // 
+            this.studyComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.studyComboBox.Name = "studyComboBox";
+            this.studyComboBox.Size = new System.Drawing.Size(120, 25);
+            this.studyComboBox.ToolTipText = "Study to draw";
+            // 
+            // addIndicatorButton
+            // 
+            this.addIndicatorButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.addIndicatorButton.Name = "addIndicatorButton";
+            this.addIndicatorButton.Text = "Add indicator";
+            // 
+            // indicatorsDropDownButton
+            // 
+            this.indicatorsDropDownButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.indicatorsDropDownButton.Name = "indicatorsDropDownButton";
+            this.indicatorsDropDownButton.Text = "Indicators";
+            // 
             // panelsContainer
             // 
             this.panelsContainer.Controls.Add(this.chartPanel);
@@ -594,7 +735,7 @@ namespace WellaRio
             // 
             // ChartWindow
             // 
-            this.ClientSize = new System.Drawing.Size(800, 500);
+            this.ClientSize = new System.Drawing.Size(900, 560);
             this.Controls.Add(this.panelsContainer);
             this.Controls.Add(this.toolStrip);
             this.Name = "ChartWindow";

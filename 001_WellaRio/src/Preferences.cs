@@ -211,18 +211,18 @@ namespace WellaRio {
 
             #region Combo boxes
 
-            // Each combo gets its own copy of the list so the form's binding context does not tie
-            // the three selections to one shared position. The tool instances themselves are
-            // shared, so SelectedItem matches them by reference.
-            lmbComboBox.DataSource = tools.ToList();
+            // Each combo holds the tools as items, not bound through a data source, so the three
+            // selections stay apart and each item's own Name is shown, whatever its type. The tool
+            // instances themselves are shared, so SelectedItem matches them by reference.
+            lmbComboBox.Items.AddRange(tools.ToArray());
             lmbComboBox.DisplayMember = "Name";
             lmbComboBox.SelectedItem = lmb == null ? tools[0] : lmb;
 
-            rmbComboBox.DataSource = tools.ToList();
+            rmbComboBox.Items.AddRange(tools.ToArray());
             rmbComboBox.DisplayMember = "Name";
             rmbComboBox.SelectedItem = rmb == null ? tools[0] : rmb;
 
-            mmbComboBox.DataSource = tools.ToList();
+            mmbComboBox.Items.AddRange(tools.ToArray());
             mmbComboBox.DisplayMember = "Name";
             mmbComboBox.SelectedItem = mmb == null ? tools[0] : mmb;
 

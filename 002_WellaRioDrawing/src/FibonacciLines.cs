@@ -53,9 +53,8 @@ namespace WellaRio.Drawing
         public FibonacciLines(ChartPoint p1, ChartPoint p2, ColorScheme colorScheme, int width, DashStyle dashStyle, Axis axis, Font font)
         {
             this.Axis = axis;
-            // Setting P1 runs Reset before P2 is assigned, so Axis must already be set and Reset
-            // must cope with P2 still unset.
-            this.P1 = p1;
+            // P1 goes into its field, so the levels are first worked out once both points are set.
+            this.p1 = p1;
             this.P2 = p2;
             this.colorScheme = colorScheme;
             this.color = colorScheme.toolColor;

@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using WellaRio;
+using WellaRio.Drawing;
+using WellaRio.Indicators;
+using WellaRio.Properties;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("feed")]
+    public class InteractionTests : IDisposable
+    {
+        readonly ChartWindow window;
+        readonly string leftTool = Settings.Default.lmbToolType;
+
+        public InteractionTests()
+        {
+            FeedCollection.Connect();
+            window = new ChartWindow(Security.CreateStock("ACME", "SMART"));
+            window.Show();
+            Ui.PumpUntil(() => !window.IsBackFilling);
+        }
+
+        public void Dispose()
+        {
+            Settings.Default.lmbToolType = leftTool;
+            window.Close();
+        }
+
+        static T Field<T>(BufferedPanel panel, string name)
+        {
+            return (T)typeof(BufferedPanel).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+        }
+
+        static void Mouse(Control control, string handler, Point point)
+        {
+            typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0) });
+        }
+
+        /// <summary>
+        /// A left-button drag, as the panel receives it.
+        /// </summary>
+        void Drag(string tool, Point from, Point to)
+        {
+            Settings.Default.lmbToolType = tool;
+            Mouse(window.ChartPanel, "OnMouseMove", from);
+            Mouse(window.ChartPanel, "OnMouseDown", from);
+            Mouse(window.ChartPanel, "OnMouseMove", new Point((from.X + to.X) / 2, (from.Y + to.Y) / 2));
+            Mouse(window.ChartPanel, "OnMouseMove", to);
+            Mouse(window.ChartPanel, "OnMouseUp", to);
+        }
+
+        [Fact]
+        public void DrawToolLeavesOneStudyAtTheDraggedPoints()
+        {
+            window.SelectedEditTool = typeof(FreeLine);
+            Axis axis = Field<Axis>(window.ChartPanel, "axis");
+            Drag("WellaRio.Tools.DrawTool", new Point(100, 100), new Point(300, 200));
+
+            var studies = Field<List<ICustomElement>>(window.ChartPanel, "simpleStudyElements");
+            FreeLine line = Assert.IsType<FreeLine>(Assert.Single(studies));
+            Assert.Equal(axis.Get(new Point(100, 100)), line.P1);
+            Assert.Equal(axis.Get(new Point(300, 200)), line.P2);
+            Assert.Contains(line, Field<List<IDrawableElement>>(window.ChartPanel, "elements"));
+
+            // with no study chosen, a drag over empty chart draws nothing
+            window.SelectedEditTool = null;
+            Drag("WellaRio.Tools.DrawTool", new Point(100, 250), new Point(300, 260));
+            Assert.Single(studies);
+        }
+
+        [Fact]
+        public void SimpleZoomShowsTheRangesBarsAndAClickZoomsOut()
+        {
+            int fittedCount = window.BarCount;
+            Axis axis = Field<Axis>(window.ChartPanel, "axis");
+            int first = axis.GetXValueNormalized(100), last = axis.GetXValueNormalized(300);
+            Drag("WellaRio.Tools.SimpleZoomTool", new Point(100, 150), new Point(300, 150));
+
+            Assert.Equal(window.BarList[first].dateTime, window.DateTime);
+            Assert.Equal(last - first + 1, window.BarCount);
+            List<WellaRio.Bar> shown = window.BarList.Get(first, last - first + 1);
+            Assert.True(window.Price < shown.Min(b => b.Low) && window.Price + window.PriceRange > shown.Max(b => b.High));
+
+            Drag("WellaRio.Tools.SimpleZoomTool", new Point(200, 150), new Point(200, 150));
+            Assert.Equal(fittedCount, window.BarCount);
+        }
+
+        [Fact]
+        public void FullZoomSetsThePriceRangeToo()
+        {
+            Axis axis = Field<Axis>(window.ChartPanel, "axis");
+            Drag("WellaRio.Tools.FullZoomTool", new Point(100, 80), new Point(300, 200));
+
+            Assert.Equal(axis.GetXValueNormalized(300) - axis.GetXValueNormalized(100) + 1, window.BarCount);
+            Assert.Equal(axis.GetYValue(200), window.Price);
+            Assert.Equal(axis.GetYValue(80) - axis.GetYValue(200), window.PriceRange);
+        }
+
+        [Fact]
+        public void IndicatorsGoOnTheirPanelsPaintAndLeave()
+        {
+            foreach (Type type in IndicatorKnownTypesProvider.GetKnownTypes())
+            {
+                var indicator = (IIndicator)Activator.CreateInstance(type);
+                window.AddIndicator(indicator);
+                Ui.PumpUntil(() => !window.IsBackFilling);
+
+                IndicatorPanel panel = window.IndicatorPanels.SingleOrDefault();
+                if (indicator.IsOverlay)
+                    Assert.Contains(indicator, window.ChartPanel.Indicators);
+                else
+                    Assert.Equal(new[] { indicator }, panel.Indicators);
+                foreach (Control shown in new Control[] { window.ChartPanel, panel }.Where(c => c != null))
+                    using (var bitmap = new Bitmap(shown.Width, shown.Height))
+                        shown.DrawToBitmap(bitmap, new Rectangle(Point.Empty, shown.Size));
+                Assert.All(indicator.IndicatorValueList, v => Assert.NotEmpty(v.Values));
+
+                window.RemoveIndicator(indicator);
+                Assert.Empty(window.Indicators);
+                Assert.Empty(window.IndicatorPanels);
+                if (panel != null)
+                    Assert.True(panel.IsDisposed);
+            }
+        }
+
+        [Fact]
+        public void CancelledStudyPropertiesRestoreTheEditedValues()
+        {
+            var sma = new SMA { Period = 12 };
+            using (var study = new StudyProperties(sma, null, false))
+            {
+                study.Show();
+                // as the property grid sets them
+                sma.Period = 30;
+                sma.Color = Color.Blue;
+                Ui.Find<Button>(study, "cancelButton").PerformClick();
+                Assert.Equal(DialogResult.Cancel, study.DialogResult);
+            }
+            Assert.Equal(12, sma.Period);
+            Assert.Equal(Color.Red, sma.Color);
+        }
+    }
+}
