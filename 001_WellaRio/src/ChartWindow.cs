@@ -66,6 +66,9 @@ namespace WellaRio
         private ToolStripComboBox studyComboBox;
         private ToolStripButton addIndicatorButton;
         private ToolStripDropDownButton indicatorsDropDownButton;
+        private ToolStripDropDownButton presetsDropDownButton;
+        private ToolStripButton onTopButton;
+        private ToolStripButton fullScreenButton;
         private Panel panelsContainer;
         private ChartPanel chartPanel;
         private Timer backFillTimer;
@@ -100,6 +103,37 @@ namespace WellaRio
             studyComboBox.SelectedIndexChanged += studyComboBox_SelectedIndexChanged;
             addIndicatorButton.Click += addIndicatorButton_Click;
             indicatorsDropDownButton.DropDownOpening += indicatorsDropDownButton_DropDownOpening;
+            presetsDropDownButton.DropDownOpening += presetsDropDownButton_DropDownOpening;
+            onTopButton.CheckedChanged += (sender, e) => TopMost = onTopButton.Checked;
+            fullScreenButton.CheckedChanged += (sender, e) => FullScreen = fullScreenButton.Checked;
+        }
+
+        /// <summary>
+        /// Rebuilds a chart window from its layout; it backfills again once shown.
+        /// </summary>
+        public ChartWindow(Layout layout)
+            : this(layout.symbol)
+        {
+            if (!layout.clientRectangle.IsEmpty)
+            {
+                StartPosition = FormStartPosition.Manual;
+                Bounds = layout.clientRectangle;
+            }
+            WindowState = layout.windowState;
+            onTopButton.Checked = layout.alwaysOnTop;
+            fullScreenButton.Checked = layout.fullScreen;
+
+            // A type that the layout lacks keeps its default settings.
+            configuredIndicators = configuredIndicators.Select(i => layout.configuredIndicators.FirstOrDefault(c => c.GetType() == i.GetType()) ?? i).ToList();
+            selectedAdvancedStudy = Math.Max(0, Math.Min(layout.selectedAdvancedStudy, configuredIndicators.Count - 1));
+            SelectedEditTool = simpleStudyTypes.FirstOrDefault(t => t.FullName == layout.selectedSimpleStudy);
+            SelectValue(chartTypeComboBox, layout.chartType);
+            SelectValue(axisTypeComboBox, layout.yAxisType);
+            Duration = layout.duration;
+            TimeFrame = layout.timeUnit;
+            KeepChartUpdated = layout.keepChartUpdated;
+            foreach (IIndicator indicator in layout.usedIndicators)
+                AddIndicator(indicator);
         }
 
         #region Chart state used by the panels and the tools
@@ -186,6 +220,142 @@ namespace WellaRio
         public List<IIndicator> ConfiguredIndicators
         {
             get { return configuredIndicators; }
+        }
+
+        /// <summary>
+        /// Borderless over the whole screen; off, the window is put back as it was.
+        /// </summary>
+        public bool FullScreen
+        {
+            get { return FormBorderStyle == FormBorderStyle.None; }
+            set
+            {
+                if (value == FullScreen)
+                    return;
+                fullScreenButton.Checked = value;
+                if (value)
+                {
+                    windowStateBeforeFullScreen = WindowState;
+                    FormBorderStyle = FormBorderStyle.None;
+                    WindowState = FormWindowState.Maximized;
+                }
+                else
+                {
+                    FormBorderStyle = FormBorderStyle.Sizable;
+                    WindowState = windowStateBeforeFullScreen;
+                }
+            }
+        }
+
+        private FormWindowState windowStateBeforeFullScreen;
+
+        /// <summary>
+        /// The window's state, from which it can be built again.
+        /// </summary>
+        public Layout GetLayout()
+        {
+            return new Layout()
+            {
+                clientRectangle = WindowState == FormWindowState.Normal ? Bounds : RestoreBounds,
+                windowState = FullScreen ? windowStateBeforeFullScreen : WindowState,
+                alwaysOnTop = TopMost,
+                fullScreen = FullScreen,
+                configuredIndicators = new IndicatorCollection(configuredIndicators.Select(i => i.Clone())),
+                usedIndicators = new IndicatorCollection(Indicators.Select(i => i.Clone())),
+                symbol = Security,
+                duration = duration,
+                timeUnit = timeFrame,
+                keepChartUpdated = keepChartUpdated,
+                selectedSimpleStudy = SelectedEditTool == null ? null : SelectedEditTool.FullName,
+                selectedAdvancedStudy = selectedAdvancedStudy,
+                chartType = chartType,
+                yAxisType = yAxisType
+            };
+        }
+
+        #endregion
+
+        #region Presets
+
+        /// <summary>
+        /// The chart's indicators, configured and used, and the colour scheme in use.
+        /// </summary>
+        public Preset CreatePreset(string name)
+        {
+            return new Preset()
+            {
+                name = name,
+                configuredIndicators = new IndicatorCollection(configuredIndicators.Select(i => i.Clone())),
+                usedIndicators = new IndicatorCollection(Indicators.Select(i => i.Clone())),
+                colors = Copy(Properties.Settings.Default.colorScheme)
+            };
+        }
+
+        private static ColorScheme Copy(ColorScheme colors)
+        {
+            return new ColorScheme()
+            {
+                Name = colors.Name,
+                backColor = colors.backColor,
+                foreColor = colors.foreColor,
+                axisColor = colors.axisColor,
+                toolColor = colors.toolColor,
+                labelColor = colors.labelColor
+            };
+        }
+
+        /// <summary>
+        /// Keeps the chart's preset under the name; one of the same name is replaced once the user
+        /// agrees.
+        /// </summary>
+        public void SavePreset(string name)
+        {
+            PresetCollection presets = Properties.Settings.Default.presets;
+            Preset existing = presets.FirstOrDefault(p => p.name == name);
+            if (existing != null)
+            {
+                if (MessageBox.Show(this, string.Format(Properties.Resources.confirmProfileOverwrite, name), Properties.Resources.preset,
+                    MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+                    return;
+                presets.Remove(existing);
+            }
+            presets.Add(CreatePreset(name));
+            Properties.Settings.Default.Save();
+        }
+
+        /// <summary>
+        /// The preset's indicators replace the chart's, and its colours become the scheme in use.
+        /// </summary>
+        public void ApplyPreset(Preset preset)
+        {
+            Indicators.ForEach(RemoveIndicator);
+            configuredIndicators = configuredIndicators.Select(i => preset.configuredIndicators.FirstOrDefault(c => c.GetType() == i.GetType()) ?? i)
+                .Select(i => i.Clone()).ToList();
+            foreach (IIndicator indicator in preset.usedIndicators)
+                AddIndicator(indicator.Clone());
+
+            Properties.Settings.Default.colorScheme = Copy(preset.colors);
+            Properties.Settings.Default.Save();
+            foreach (ChartWindow window in Application.OpenForms.OfType<ChartWindow>().Concat(new[] { this }).Distinct())
+                window.ApplySettings();
+        }
+
+        private void presetsDropDownButton_DropDownOpening(object sender, EventArgs e)
+        {
+            presetsDropDownButton.DropDownItems.Clear();
+            presetsDropDownButton.DropDownItems.Add("Save preset...", null, (s, a) =>
+            {
+                using (EnterName enterName = new EnterName(string.Format("{0} {1}", Properties.Resources.preset, Properties.Settings.Default.presets.Count + 1)))
+                    if (enterName.ShowDialog(this) == DialogResult.OK)
+                        SavePreset(enterName.EnteredName);
+            });
+            if (Properties.Settings.Default.presets.Count > 0)
+                presetsDropDownButton.DropDownItems.Add(new ToolStripSeparator());
+            foreach (Preset preset in Properties.Settings.Default.presets)
+            {
+                Preset applied = preset;
+                presetsDropDownButton.DropDownItems.Add(preset.name, null, (s, a) => ApplyPreset(applied));
+            }
         }
 
         public ChartPanel ChartPanel
@@ -642,6 +812,9 @@ namespace WellaRio
             this.studyComboBox = new System.Windows.Forms.ToolStripComboBox();
             this.addIndicatorButton = new System.Windows.Forms.ToolStripButton();
             this.indicatorsDropDownButton = new System.Windows.Forms.ToolStripDropDownButton();
+            this.presetsDropDownButton = new System.Windows.Forms.ToolStripDropDownButton();
+            this.onTopButton = new System.Windows.Forms.ToolStripButton();
+            this.fullScreenButton = new System.Windows.Forms.ToolStripButton();
             this.panelsContainer = new System.Windows.Forms.Panel();
             this.chartPanel = new WellaRio.ChartPanel();
             this.backFillTimer = new System.Windows.Forms.Timer(this.components);
@@ -659,7 +832,10 @@ namespace WellaRio
             this.keepUpdatedButton,
             this.studyComboBox,
             this.addIndicatorButton,
-            this.indicatorsDropDownButton});
+            this.indicatorsDropDownButton,
+            this.presetsDropDownButton,
+            this.onTopButton,
+            this.fullScreenButton});
             this.toolStrip.Name = "toolStrip";
             // 
             // timeFrameComboBox
@@ -717,6 +893,27 @@ namespace WellaRio
             this.indicatorsDropDownButton.Name = "indicatorsDropDownButton";
             this.indicatorsDropDownButton.Text = "Indicators";
             // 
+            // presetsDropDownButton
+            // 
+            this.presetsDropDownButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.presetsDropDownButton.Name = "presetsDropDownButton";
+            this.presetsDropDownButton.Text = "Presets";
+            // 
+            // onTopButton
+            // 
+            this.onTopButton.CheckOnClick = true;
+            this.onTopButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.onTopButton.Name = "onTopButton";
+            this.onTopButton.Text = "On top";
+            this.onTopButton.ToolTipText = "Always on top";
+            // 
+            // fullScreenButton
+            // 
+            this.fullScreenButton.CheckOnClick = true;
+            this.fullScreenButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.fullScreenButton.Name = "fullScreenButton";
+            this.fullScreenButton.Text = "Full screen";
+            // 
             // panelsContainer
             // 
             this.panelsContainer.Controls.Add(this.chartPanel);
@@ -735,7 +932,7 @@ namespace WellaRio
             // 
             // ChartWindow
             // 
-            this.ClientSize = new System.Drawing.Size(900, 560);
+            this.ClientSize = new System.Drawing.Size(1100, 600);
             this.Controls.Add(this.panelsContainer);
             this.Controls.Add(this.toolStrip);
             this.Name = "ChartWindow";

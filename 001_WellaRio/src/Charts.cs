@@ -26,6 +26,8 @@ namespace WellaRio
         private ToolStripMenuItem colorsToolStripMenuItem;
         private ToolStripMenuItem mouseToolStripMenuItem;
         private ToolStripMenuItem timeFramesToolStripMenuItem;
+        private ToolStripMenuItem helpToolStripMenuItem;
+        private ToolStripMenuItem contentsToolStripMenuItem;
         private ToolStrip toolStrip;
         private ToolStripButton newChartToolStripButton;
         private ToolStripButton preferencesToolStripButton;
@@ -64,6 +66,29 @@ namespace WellaRio
             base.OnShown(e);
             if (IsFreeEdition)
                 MessageBox.Show(this, Resources.trialOverAcknowledge, Resources.notice, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            RestoreLayouts();
+        }
+
+        /// <summary>
+        /// Opens the chart windows kept at the last close; the free edition opens the first only.
+        /// </summary>
+        public void RestoreLayouts()
+        {
+            List<Settings.Layout> layouts = Properties.Settings.Default.layouts.Take(IsFreeEdition ? 1 : int.MaxValue).ToList();
+            if (layouts.Count > 0 && ConnectDataFeed())
+                layouts.ForEach(layout => Show(new ChartWindow(layout)));
+        }
+
+        /// <summary>
+        /// With charts open, the user chooses whether they open again at the next start.
+        /// </summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            base.OnFormClosing(e);
+            bool keep = chartWindows.Count > 0 && MessageBox.Show(this, Resources.windowCloseChoise, Resources.windowCloseChoise2,
+                MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
+            Properties.Settings.Default.layouts = new Settings.LayoutCollection(keep ? chartWindows.Select(w => w.GetLayout()) : new Settings.Layout[0]);
+            Properties.Settings.Default.Save();
         }
 
         /// <summary>
@@ -79,7 +104,11 @@ namespace WellaRio
             if (!ConnectDataFeed())
                 return null;
 
-            ChartWindow window = new ChartWindow(security);
+            return Show(new ChartWindow(security));
+        }
+
+        private ChartWindow Show(ChartWindow window)
+        {
             window.Owner = this;
             window.FormClosed += (sender, e) => chartWindows.Remove(window);
             chartWindows.Add(window);
@@ -143,6 +172,11 @@ namespace WellaRio
             ShowPreferences((string)((ToolStripItem)sender).Tag);
         }
 
+        private void contentsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Help.ShowHelp(this, HelpProvider.GetHelpFile());
+        }
+
         private void exitToolStripMenuItem_Click(object sender, EventArgs e)
         {
             Close();
@@ -169,6 +203,8 @@ namespace WellaRio
             this.colorsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.mouseToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.timeFramesToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.helpToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.contentsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStrip = new System.Windows.Forms.ToolStrip();
             this.newChartToolStripButton = new System.Windows.Forms.ToolStripButton();
             this.preferencesToolStripButton = new System.Windows.Forms.ToolStripButton();
@@ -183,7 +219,8 @@ namespace WellaRio
             // 
             this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.fileToolStripMenuItem,
-            this.toolsToolStripMenuItem});
+            this.toolsToolStripMenuItem,
+            this.helpToolStripMenuItem});
             this.menuStrip.Name = "menuStrip";
             // 
             // fileToolStripMenuItem
@@ -251,6 +288,20 @@ namespace WellaRio
             this.timeFramesToolStripMenuItem.Tag = "timeFramesTabPage";
             this.timeFramesToolStripMenuItem.Text = "&Time frames...";
             this.timeFramesToolStripMenuItem.Click += new System.EventHandler(this.preferencesPage_Click);
+            // 
+            // helpToolStripMenuItem
+            // 
+            this.helpToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.contentsToolStripMenuItem});
+            this.helpToolStripMenuItem.Name = "helpToolStripMenuItem";
+            this.helpToolStripMenuItem.Text = "&Help";
+            // 
+            // contentsToolStripMenuItem
+            // 
+            this.contentsToolStripMenuItem.Name = "contentsToolStripMenuItem";
+            this.contentsToolStripMenuItem.ShortcutKeys = System.Windows.Forms.Keys.F1;
+            this.contentsToolStripMenuItem.Text = "&Contents";
+            this.contentsToolStripMenuItem.Click += new System.EventHandler(this.contentsToolStripMenuItem_Click);
             // 
             // toolStrip
             // 

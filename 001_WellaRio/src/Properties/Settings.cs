@@ -236,6 +236,32 @@ namespace WellaRio.Properties {
             }
         }
         
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.SettingsSerializeAs(global::System.Configuration.SettingsSerializeAs.Xml)]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"<?xml version=""1.0"" encoding=""utf-16""?>
+<ArrayOfPreset xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" xmlns:xsd=""http://www.w3.org/2001/XMLSchema"" />")]
+        public global::WellaRio.Settings.PresetCollection presets {
+            get {
+                return ((global::WellaRio.Settings.PresetCollection)(this["presets"]));
+            }
+            set {
+                this["presets"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.SettingsSerializeAs(global::System.Configuration.SettingsSerializeAs.Xml)]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"<?xml version=""1.0"" encoding=""utf-16""?>
+<ArrayOfLayout xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" xmlns:xsd=""http://www.w3.org/2001/XMLSchema"" />")]
+        public global::WellaRio.Settings.LayoutCollection layouts {
+            get {
+                return ((global::WellaRio.Settings.LayoutCollection)(this["layouts"]));
+            }
+            set {
+                this["layouts"] = value;
+            }
+        }
+        
         /// <summary>
         /// Under Mono a setting of a reference type that was changed in place is saved empty, so
         /// each one is assigned to itself first.
@@ -244,6 +270,8 @@ namespace WellaRio.Properties {
             this.colorScheme = this.colorScheme;
             this.colorSchemes = this.colorSchemes;
             this.timeFrames = this.timeFrames;
+            this.presets = this.presets;
+            this.layouts = this.layouts;
             base.Save();
         }
     }
