@@ -794,20 +794,6 @@ namespace WellaRio {
             // 
             // colorsTabPage
             // 
-            this.colorsTabPage.Controls.Add(this.labelColorPropertyGrid);
-            this.colorsTabPage.Controls.Add(this.label9);
-            this.colorsTabPage.Controls.Add(this.axisColorPropertyGrid);
-            this.colorsTabPage.Controls.Add(this.label8);
-            this.colorsTabPage.Controls.Add(this.toolColorPropertyGrid);
-            this.colorsTabPage.Controls.Add(this.label7);
-            this.colorsTabPage.Controls.Add(this.deleteColorSchemeButton);
-            this.colorsTabPage.Controls.Add(this.saveColorSchemeButton);
-            this.colorsTabPage.Controls.Add(this.colorSchemeComboBox);
-            this.colorsTabPage.Controls.Add(this.backColorPropertyGrid);
-            this.colorsTabPage.Controls.Add(this.label6);
-            this.colorsTabPage.Controls.Add(this.foreColorPropertyGrid);
-            this.colorsTabPage.Controls.Add(this.label5);
-            this.colorsTabPage.Controls.Add(this.label4);
             this.colorsTabPage.Location = new System.Drawing.Point(4, 22);
             this.colorsTabPage.Name = "colorsTabPage";
             this.colorsTabPage.Padding = new System.Windows.Forms.Padding(3);
@@ -977,6 +963,23 @@ namespace WellaRio {
             this.label4.Size = new System.Drawing.Size(71, 13);
             this.label4.TabIndex = 0;
             this.label4.Text = "Color scheme";
+            // 
+            // colorsTabPage controls, added once their settings are made
+            // 
+            this.colorsTabPage.Controls.Add(this.labelColorPropertyGrid);
+            this.colorsTabPage.Controls.Add(this.label9);
+            this.colorsTabPage.Controls.Add(this.axisColorPropertyGrid);
+            this.colorsTabPage.Controls.Add(this.label8);
+            this.colorsTabPage.Controls.Add(this.toolColorPropertyGrid);
+            this.colorsTabPage.Controls.Add(this.label7);
+            this.colorsTabPage.Controls.Add(this.deleteColorSchemeButton);
+            this.colorsTabPage.Controls.Add(this.saveColorSchemeButton);
+            this.colorsTabPage.Controls.Add(this.colorSchemeComboBox);
+            this.colorsTabPage.Controls.Add(this.backColorPropertyGrid);
+            this.colorsTabPage.Controls.Add(this.label6);
+            this.colorsTabPage.Controls.Add(this.foreColorPropertyGrid);
+            this.colorsTabPage.Controls.Add(this.label5);
+            this.colorsTabPage.Controls.Add(this.label4);
             // 
             // mouseTabPage
             // 
