@@ -21,9 +21,7 @@ namespace Tests
         public InteractionTests()
         {
             FeedCollection.Connect();
-            window = new ChartWindow(Security.CreateStock("ACME", "SMART"));
-            window.Show();
-            Ui.PumpUntil(() => !window.IsBackFilling);
+            window = Ui.Open(Security.CreateStock("ACME", "SMART"));
         }
 
         public void Dispose()

@@ -33,17 +33,9 @@ namespace Tests
             Settings.Default.Save();
         }
 
-        static ChartWindow Open(Security security)
-        {
-            var window = new ChartWindow(security);
-            window.Show();
-            Ui.PumpUntil(() => !window.IsBackFilling);
-            return window;
-        }
-
         static ChartWindow WithIndicators()
         {
-            ChartWindow window = Open(Security.CreateStock("ACME", "SMART"));
+            ChartWindow window = Ui.Open(Security.CreateStock("ACME", "SMART"));
             window.AddIndicator(new SMA { Period = 20, Color = Color.Blue });
             window.AddIndicator(new RSI { Period = 5 });
             return window;
@@ -86,7 +78,7 @@ namespace Tests
                 Assert.Equal(count, Settings.Default.presets.Count);
 
                 Settings.Default.colorScheme = ColorScheme.Default;
-                second = Open(Security.CreateStock("WIDG", "SMART"));
+                second = Ui.Open(Security.CreateStock("WIDG", "SMART"));
                 second.AddIndicator(new EMA());
                 second.ApplyPreset(RoundTrip(Settings.Default.presets).Single(p => p.name == "test preset"));
                 Ui.PumpUntil(() => !second.IsBackFilling);

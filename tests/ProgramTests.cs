@@ -52,6 +52,17 @@ namespace Tests
             return texts;
         }
 
+        /// <summary>
+        /// A chart window for the security, shown and backfilled.
+        /// </summary>
+        public static ChartWindow Open(Security security)
+        {
+            var window = new ChartWindow(security);
+            window.Show();
+            PumpUntil(() => !window.IsBackFilling);
+            return window;
+        }
+
         public static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true).Single();
@@ -94,12 +105,9 @@ namespace Tests
         [Fact]
         public void TimeFrameChangeBackfillsTheNewInterval()
         {
-            var window = new ChartWindow(Security.CreateStock("ACME", "SMART"));
+            ChartWindow window = Ui.Open(Security.CreateStock("ACME", "SMART"));
             try
             {
-                window.Show();
-                Ui.PumpUntil(() => !window.IsBackFilling);
-
                 window.TimeFrame = 60;
                 Assert.True(window.IsBackFilling);
                 Ui.PumpUntil(() => !window.IsBackFilling);

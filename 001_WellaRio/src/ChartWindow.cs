@@ -33,7 +33,6 @@ namespace WellaRio
 
         private int timeFrame = 5;
         private Duration duration = Duration.Week;
-        private bool keepChartUpdated;
         private bool detailsKnown;
         private BackFillState state = BackFillState.WaitingTurn;
 
@@ -123,8 +122,7 @@ namespace WellaRio
             onTopButton.Checked = layout.alwaysOnTop;
             fullScreenButton.Checked = layout.fullScreen;
 
-            // A type that the layout lacks keeps its default settings.
-            configuredIndicators = configuredIndicators.Select(i => layout.configuredIndicators.FirstOrDefault(c => c.GetType() == i.GetType()) ?? i).ToList();
+            UseConfigured(layout.configuredIndicators);
             selectedAdvancedStudy = Math.Max(0, Math.Min(layout.selectedAdvancedStudy, configuredIndicators.Count - 1));
             SelectedEditTool = simpleStudyTypes.FirstOrDefault(t => t.FullName == layout.selectedSimpleStudy);
             SelectValue(chartTypeComboBox, layout.chartType);
@@ -165,7 +163,7 @@ namespace WellaRio
 
         public bool KeepChartUpdated
         {
-            get { return keepChartUpdated; }
+            get { return keepUpdatedButton.Checked; }
             set { keepUpdatedButton.Checked = value; }
         }
 
@@ -260,12 +258,12 @@ namespace WellaRio
                 windowState = FullScreen ? windowStateBeforeFullScreen : WindowState,
                 alwaysOnTop = TopMost,
                 fullScreen = FullScreen,
-                configuredIndicators = new IndicatorCollection(configuredIndicators.Select(i => i.Clone())),
-                usedIndicators = new IndicatorCollection(Indicators.Select(i => i.Clone())),
+                configuredIndicators = CopyOf(configuredIndicators),
+                usedIndicators = CopyOf(Indicators),
                 symbol = Security,
                 duration = duration,
                 timeUnit = timeFrame,
-                keepChartUpdated = keepChartUpdated,
+                keepChartUpdated = KeepChartUpdated,
                 selectedSimpleStudy = SelectedEditTool == null ? null : SelectedEditTool.FullName,
                 selectedAdvancedStudy = selectedAdvancedStudy,
                 chartType = chartType,
@@ -285,10 +283,24 @@ namespace WellaRio
             return new Preset()
             {
                 name = name,
-                configuredIndicators = new IndicatorCollection(configuredIndicators.Select(i => i.Clone())),
-                usedIndicators = new IndicatorCollection(Indicators.Select(i => i.Clone())),
+                configuredIndicators = CopyOf(configuredIndicators),
+                usedIndicators = CopyOf(Indicators),
                 colors = Copy(Properties.Settings.Default.colorScheme)
             };
+        }
+
+        private static IndicatorCollection CopyOf(IEnumerable<IIndicator> indicators)
+        {
+            return new IndicatorCollection(indicators.Select(i => i.Clone()));
+        }
+
+        /// <summary>
+        /// Takes the kept settings of each indicator type; a type that they lack keeps its own.
+        /// </summary>
+        private void UseConfigured(IndicatorCollection configured)
+        {
+            configuredIndicators = configuredIndicators
+                .Select(i => (configured.FirstOrDefault(c => c.GetType() == i.GetType()) ?? i).Clone()).ToList();
         }
 
         private static ColorScheme Copy(ColorScheme colors)
@@ -329,8 +341,7 @@ namespace WellaRio
         public void ApplyPreset(Preset preset)
         {
             Indicators.ForEach(RemoveIndicator);
-            configuredIndicators = configuredIndicators.Select(i => preset.configuredIndicators.FirstOrDefault(c => c.GetType() == i.GetType()) ?? i)
-                .Select(i => i.Clone()).ToList();
+            UseConfigured(preset.configuredIndicators);
             foreach (IIndicator indicator in preset.usedIndicators)
                 AddIndicator(indicator.Clone());
 
@@ -377,15 +388,12 @@ namespace WellaRio
         /// </summary>
         public void ZoomIn(int x, int dx)
         {
-            timeZoomed = true;
-            priceZoomed = false;
-            firstBar = Math.Max(0, x);
-            barCount = Math.Max(2, dx);
-            Redraw();
+            ZoomIn(x, dx, 0, 0);
         }
 
         /// <summary>
-        /// Shows bars x to x + dx - 1 and prices y to y + dy.
+        /// Shows bars x to x + dx - 1 and prices y to y + dy; with no price range, prices are
+        /// fitted to the bars.
         /// </summary>
         public void ZoomIn(int x, int dx, decimal y, decimal dy)
         {
@@ -602,8 +610,7 @@ namespace WellaRio
 
         private void keepUpdatedButton_CheckedChanged(object sender, EventArgs e)
         {
-            keepChartUpdated = keepUpdatedButton.Checked;
-            if (!keepChartUpdated)
+            if (!KeepChartUpdated)
                 Server.UnsubscribeTicks(this);
             else if (!IsBackFilling)
                 Server.SubscribeTicks(this);
@@ -686,7 +693,7 @@ namespace WellaRio
         {
             state = BackFillState.Idle;
             busyWindow = null;
-            if (keepChartUpdated)
+            if (KeepChartUpdated)
                 Server.SubscribeTicks(this);
             Redraw();
         }
