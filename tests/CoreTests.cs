@@ -131,7 +131,7 @@ namespace Tests
 
     public class AxisTests
     {
-        static BarList DailyBars(int count)
+        internal static BarList DailyBars(int count)
         {
             var stock = Security.CreateStock("ABC", "SMART");
             var list = new BarList(1440, stock, true, null);

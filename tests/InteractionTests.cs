@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using WellaRio;
+using WellaRio.AxisProvider;
 using WellaRio.Drawing;
 using WellaRio.Indicators;
 using WellaRio.Properties;
@@ -143,6 +145,29 @@ namespace Tests
             }
             Assert.Equal(12, sma.Period);
             Assert.Equal(Color.Red, sma.Color);
+        }
+    }
+
+    public class StudyTests
+    {
+        [Fact]
+        public void StudiesFarOutsideAZoomedChartKeepTheirHitRegionsOnIt()
+        {
+            // three of two hundred daily bars, 125 pixels each: the studies reach tens of thousands of pixels past the chart
+            var axis = new Axis(new DateTime(2010, 4, 11), 100m, 3, 10m, new Rectangle(0, 0, 500, 400), AxisTests.DailyBars(200), AxisTypeEnum.DecimalLinear, false);
+            var from = new ChartPoint(new DateTime(2010, 1, 1), 0m);
+            var to = new ChartPoint(new DateTime(2010, 7, 19), 200m);
+            var line = new FreeLine(from, to, WellaRio.Settings.ColorScheme.Default, 1, DashStyle.Solid, axis, SystemFonts.DefaultFont);
+            Point a = axis.Get(from, false), b = axis.Get(to, false);
+            Assert.True(b.X - a.X > 20000);
+
+            int x = 250, y = a.Y + (int)((long)(b.Y - a.Y) * (x - a.X) / (b.X - a.X));
+            Assert.InRange(y, 0, 400);
+            Assert.True(line.Contains(new Point(x, y)));
+            Assert.False(line.Contains(new Point(x, y + 30)));
+
+            var fibonacci = new FibonacciLines(from, to, WellaRio.Settings.ColorScheme.Default, 1, DashStyle.Solid, axis, SystemFonts.DefaultFont);
+            Assert.True(fibonacci.Contains(new Point(x, y)));
         }
     }
 }

@@ -149,8 +149,8 @@ namespace WellaRio.Drawing {
 				priceLine = new Line(markerLinePoint - new Vector(0,0), markerLinePoint + new Vector((openOrClose == PositionOpenCloseEnum.Opening)?-1:1,0));
 				
 				// The hit area reaches 4 pixels around both lines.
-				collisionRegion = markerLine.GetRegionAround(4);
-				collisionRegion.Union(priceLine.GetRegionAround(4));
+				collisionRegion = markerLine.GetRegionAround(4, this.Axis.r);
+				collisionRegion.Union(priceLine.GetRegionAround(4, this.Axis.r));
 			} else {
 				markerLine = null;
 				collisionRegion = null;

@@ -258,11 +258,11 @@ namespace WellaRio.Drawing
 
             // Hovering any level or the determining line counts as hovering the tool; each hit
             // band is 4 pixels around the line.
-            collisionRegion = line.GetRegionAround(4);
-            collisionRegion.Union(line23dot6.GetRegionAround(4));
-            collisionRegion.Union(line50.GetRegionAround(4));
-            collisionRegion.Union(line61dot8.GetRegionAround(4));
-            collisionRegion.Union(line123dot6.GetRegionAround(4));
+            collisionRegion = line.GetRegionAround(4, Axis.r);
+            collisionRegion.Union(line23dot6.GetRegionAround(4, Axis.r));
+            collisionRegion.Union(line50.GetRegionAround(4, Axis.r));
+            collisionRegion.Union(line61dot8.GetRegionAround(4, Axis.r));
+            collisionRegion.Union(line123dot6.GetRegionAround(4, Axis.r));
             // Endpoint hit boxes are 8 by 8 pixels centred on each end.
             p1CollisionRegion = new Region(new Rectangle(line.P1.X - 4, line.P1.Y - 4, 8, 8));
             p2CollisionRegion = new Region(new Rectangle(line.P2.X - 4, line.P2.Y - 4, 8, 8));

@@ -177,7 +177,7 @@ namespace WellaRio.Drawing
             line = new Line(Axis.Get(P1, false), Axis.Get(P2, false));
             // The hit band reaches 4 pixels around the line; endpoint boxes are 8 by 8 pixels
             // centred on each end.
-            collisionRegion = line.GetRegionAround(4);
+            collisionRegion = line.GetRegionAround(4, Axis.r);
             p1CollisionRegion = new Region(new Rectangle(line.P1.X - 4, line.P1.Y - 4, 8, 8));
             p2CollisionRegion = new Region(new Rectangle(line.P2.X - 4, line.P2.Y - 4, 8, 8));
         }

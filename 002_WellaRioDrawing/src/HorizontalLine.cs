@@ -144,7 +144,7 @@ namespace WellaRio.Drawing
             if (point.y >= Axis.Y && point.y <= Axis.YMaximum)
             {
                 line = new Line(Axis.Get(new ChartPoint(Axis.x, point.y), false), Axis.Get(new ChartPoint(Axis.xMaximum, point.y), false));
-                collisionRegion = line.GetRegionAround(4);
+                collisionRegion = line.GetRegionAround(4, Axis.r);
             }
             else
             {

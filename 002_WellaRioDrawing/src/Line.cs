@@ -33,12 +33,26 @@ namespace WellaRio.Drawing
         }
 
         /// <summary>
-        /// The region within distance pixels of the segment, used for hit tests.
+        /// The region within distance pixels of the segment, used for hit tests. Only the part of
+        /// the segment inside area, grown by distance, is taken: a segment of a zoomed chart runs
+        /// far past what is drawn, and the region's bounding box stays near the area.
         /// </summary>
-        public Region GetRegionAround(int distance)
+        public Region GetRegionAround(int distance, Rectangle area)
         {
             double dx = P2.X - P1.X;
             double dy = P2.Y - P1.Y;
+            area.Inflate(distance, distance);
+            // The segment is P1 + t (dx, dy) for t from 0 to 1; each side of the area narrows t.
+            double t1 = 0, t2 = 1;
+            if (!Clip(-dx, P1.X - area.Left, ref t1, ref t2) || !Clip(dx, area.Right - P1.X, ref t1, ref t2)
+                || !Clip(-dy, P1.Y - area.Top, ref t1, ref t2) || !Clip(dy, area.Bottom - P1.Y, ref t1, ref t2))
+            {
+                Region empty = new Region();
+                empty.MakeEmpty();
+                return empty;
+            }
+            PointF a = new PointF((float)(P1.X + t1 * dx), (float)(P1.Y + t1 * dy));
+            PointF b = new PointF((float)(P1.X + t2 * dx), (float)(P1.Y + t2 * dy));
             double length = Math.Sqrt(dx * dx + dy * dy);
             // A single point gets a square around it.
             if (length == 0)
@@ -52,12 +66,24 @@ namespace WellaRio.Drawing
             GraphicsPath path = new GraphicsPath();
             path.AddPolygon(new PointF[]
             {
-                new PointF(P1.X - ux + nx, P1.Y - uy + ny),
-                new PointF(P2.X + ux + nx, P2.Y + uy + ny),
-                new PointF(P2.X + ux - nx, P2.Y + uy - ny),
-                new PointF(P1.X - ux - nx, P1.Y - uy - ny)
+                new PointF(a.X - ux + nx, a.Y - uy + ny),
+                new PointF(b.X + ux + nx, b.Y + uy + ny),
+                new PointF(b.X + ux - nx, b.Y + uy - ny),
+                new PointF(a.X - ux - nx, a.Y - uy - ny)
             });
             return new Region(path);
+        }
+
+        /// <summary>
+        /// Narrows [t1, t2] to where p t &lt;= q; false when nothing is left.
+        /// </summary>
+        private static bool Clip(double p, double q, ref double t1, ref double t2)
+        {
+            if (p == 0) return q >= 0;
+            double t = q / p;
+            if (p < 0) t1 = Math.Max(t1, t);
+            else t2 = Math.Min(t2, t);
+            return t1 <= t2;
         }
     }
 }

@@ -161,7 +161,7 @@ namespace WellaRio.Drawing
 				line = new Line(Axis.Get(p1, true), Axis.Get(new ChartPoint(Axis.xMaximum, p1.y), true));
 				// Hit area reaches 4 pixels around the line, so it can be grabbed without exact
 				// aim.
-				collisionRegion = line.GetRegionAround(4);
+				collisionRegion = line.GetRegionAround(4, Axis.r);
 			}
 			else
 			{

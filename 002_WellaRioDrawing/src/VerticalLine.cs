@@ -136,7 +136,7 @@ namespace WellaRio.Drawing
             {
                 line = new Line(Axis.Get(new ChartPoint(point.x, Axis.Y), false), Axis.Get(new ChartPoint(point.x, Axis.YMaximum), false));
                 // Hit region extends 4 pixels around the line to make it easier to grab.
-                collisionRegion = line.GetRegionAround(4);
+                collisionRegion = line.GetRegionAround(4, Axis.r);
             }
             else
             {
