@@ -118,6 +118,15 @@ namespace Tests
                 Assert.Equal(BarDisplayEnum.OHLC, rebuilt.chartType);
                 Assert.Equal(AxisTypeEnum.DecimalLogaritmic, rebuilt.yAxisType);
                 AssertSameIndicators(rebuilt);
+
+                // a time frame that the settings no longer list leaves the chart on the one its box shows
+                rebuilt.Close();
+                layout.timeUnit = 10;
+                rebuilt = new ChartWindow(layout);
+                rebuilt.Show();
+                Ui.PumpUntil(() => !rebuilt.IsBackFilling);
+                Assert.Equal(5, rebuilt.BarList.Interval);
+                Assert.Equal("5 min", Ui.Find<System.Windows.Forms.ToolStrip>(rebuilt, "toolStrip").Items["timeFrameComboBox"].Text);
             }
             finally
             {

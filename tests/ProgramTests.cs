@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using WellaRio;
@@ -175,20 +177,55 @@ namespace Tests
         }
 
         [Fact]
-        public void PreferencesRefuseAnInvalidPort()
+        public void PreferencesTakeOnlyAPortAndCancelKeepsTheSavedSettings()
         {
             int port = Settings.Default.twsPort;
             using (var preferences = new Preferences())
             {
                 preferences.Show();
-                Ui.Find<TextBox>(preferences, "twsPortTextBox").Text = "99999";
+                Ui.Find<TextBox>(preferences, "twsPortTextBox").Text = "-5";
                 List<string> messages = Ui.AnswerMessageBoxes(() => Ui.Find<Button>(preferences, "okButton").PerformClick());
 
                 Assert.Equal(new[] { Resources.errorValidating }, messages);
                 Assert.True(preferences.Visible);
                 Assert.Equal(DialogResult.None, preferences.DialogResult);
                 Assert.Equal(port, Settings.Default.twsPort);
+
+                Ui.Find<TextBox>(preferences, "twsPortTextBox").Text = "50000";
+                Ui.Find<Button>(preferences, "okButton").PerformClick();
+                Assert.Equal(DialogResult.OK, preferences.DialogResult);
+                Assert.Equal(50000, new Settings().twsPort);
             }
+            Settings.Default.twsPort = port;
+            Settings.Default.Save();
+
+            // the main window's Preferences: an OK refused for the port, then Cancel
+            bool priceAxis = Settings.Default.drawPriceAxis;
+            var charts = new Charts();
+            var driver = new System.Windows.Forms.Timer { Interval = 50 };
+            Rectangle bounds = Rectangle.Empty;
+            driver.Tick += (sender, e) =>
+            {
+                Preferences shown = Application.OpenForms.OfType<Preferences>().SingleOrDefault();
+                if (shown == null)
+                    return;
+                driver.Stop();
+                bounds = shown.Bounds;
+                Ui.Find<CheckBox>(shown, "drawPriceAxisCheckBox").Checked = !priceAxis;
+                Ui.Find<TextBox>(shown, "twsPortTextBox").Text = "abc";
+                Ui.Find<Button>(shown, "okButton").PerformClick();
+                Ui.Find<Button>(shown, "cancelButton").PerformClick();
+            };
+            List<string> shownMessages = Ui.AnswerMessageBoxes(() =>
+            {
+                driver.Start();
+                typeof(Charts).GetMethod("ShowPreferences", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(charts, new object[] { null });
+            });
+            charts.Dispose();
+            Assert.Equal(new[] { Resources.errorValidating }, shownMessages);
+            Assert.True(Screen.PrimaryScreen.Bounds.Contains(bounds), bounds.ToString());
+            Assert.Equal(priceAxis, Settings.Default.drawPriceAxis);
+            Assert.Equal(port, Settings.Default.twsPort);
         }
 
         [Fact]

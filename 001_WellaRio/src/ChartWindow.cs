@@ -149,7 +149,13 @@ namespace WellaRio
         public int TimeFrame
         {
             get { return timeFrame; }
-            set { SelectValue(timeFrameComboBox, value); }
+            set
+            {
+                SelectValue(timeFrameComboBox, value);
+                // One that the settings no longer list leaves the chart on the one its box showed.
+                if (timeFrameComboBox.SelectedItem == null)
+                    SelectValue(timeFrameComboBox, timeFrame);
+            }
         }
 
         /// <summary>
@@ -463,6 +469,9 @@ namespace WellaRio
             var timeFrames = Properties.Settings.Default.timeFrames.OrderBy(tf => tf.interval).ToList();
             FillComboBox(timeFrameComboBox, timeFrame, timeFrames.Select(tf => (object)tf.interval).ToArray(), timeFrames.Select(tf => tf.displayName).ToArray());
             timeFrameComboBox.SelectedIndexChanged += timeFrameComboBox_SelectedIndexChanged;
+            // A chart whose time frame was taken out of the settings goes to the first one listed.
+            if (timeFrameComboBox.SelectedItem == null)
+                timeFrameComboBox.SelectedIndex = 0;
 
             Redraw();
         }
@@ -548,7 +557,7 @@ namespace WellaRio
 
         private void timeFrameComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if ((int)SelectedValue(timeFrameComboBox) == timeFrame)
+            if (timeFrameComboBox.SelectedItem == null || (int)SelectedValue(timeFrameComboBox) == timeFrame)
                 return;
             timeFrame = (int)SelectedValue(timeFrameComboBox);
             Chart.AddBarList(timeFrame);

@@ -147,10 +147,15 @@ namespace WellaRio
         {
             using (Preferences preferences = new Preferences())
             {
+                // Centred on the small main window, its title bar and tabs could be off the screen.
+                preferences.StartPosition = FormStartPosition.CenterScreen;
                 DialogResult result = pageName == null ? preferences.ShowDialog(this)
                     : preferences.ShowDialog((TabPage)typeof(Preferences).GetField(pageName).GetValue(preferences));
                 if (result == DialogResult.OK)
                     chartWindows.ForEach(w => w.ApplySettings());
+                else
+                    // An OK refused for a data-feed field has written the other fields already.
+                    Properties.Settings.Default.Reload();
             }
         }
 

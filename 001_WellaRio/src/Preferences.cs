@@ -533,9 +533,8 @@ namespace WellaRio {
                 // An empty host name stands for the local instance, and InitializeTWS reads it
                 // back the same way to set the check box.
                 hostName = twsConnecLocalCheckBox.Checked ? string.Empty : twsHostNameTextBox.Text;
-                // Parsing as short limits the port to -32768..32767; larger values fail
-                // validation.
-                port = short.Parse(twsPortTextBox.Text);
+                // Parsing as ushort limits the port to 0..65535; other values fail validation.
+                port = ushort.Parse(twsPortTextBox.Text);
 
             } catch {
                 tabControl1.SelectTab(dataTabPage);
