@@ -153,9 +153,6 @@ namespace WellaRio
                     : preferences.ShowDialog((TabPage)typeof(Preferences).GetField(pageName).GetValue(preferences));
                 if (result == DialogResult.OK)
                     chartWindows.ForEach(w => w.ApplySettings());
-                else
-                    // An OK refused for a data-feed field has written the other fields already.
-                    Properties.Settings.Default.Reload();
             }
         }
 

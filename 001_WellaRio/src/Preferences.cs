@@ -554,6 +554,16 @@ namespace WellaRio {
         #region Buttons
         private void okButton_Click(object sender, EventArgs e) {
 
+            #region Data
+
+            // Validation runs first; on failure the method returns before any setting is written,
+            // so the dialog stays open and Cancel leaves the settings as they were.
+            if (!SaveTWSDataFeed()) {
+                return;
+            }
+
+            #endregion
+
             #region Chart
 
             Properties.Settings.Default.drawGridHorizontal = drawGridHorizontalCheckBox.Checked;
@@ -590,16 +600,6 @@ namespace WellaRio {
             // Replaces the stored list with the working copy.
             Properties.Settings.Default.timeFrames.Clear();
             Properties.Settings.Default.timeFrames.AddRange(timeFrames);
-            #endregion
-
-            #region Data
-
-            // Validation runs last; on failure the method returns before Save and DialogResult, so
-            // the dialog stays open.
-            if (!SaveTWSDataFeed()) {
-                return;
-            }
-
             #endregion
 
             Properties.Settings.Default.Save();

@@ -60,7 +60,7 @@ namespace WellaRio
 
                         comboBox.SelectedIndex = index;
                     }
-                    else if( comboBox.SelectedItem.GetType() != Indicator.GetType() )
+                    else if( ( comboBox.SelectedItem as ComboBoxItem ).Value.GetType() != Indicator.GetType() )
                     {
                         // A clone is used so the shared prototype in the available list is never
                         // edited.

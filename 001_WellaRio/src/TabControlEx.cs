@@ -10,7 +10,7 @@ namespace WellaRio
     public class TabControlEx : TabControl
     {
         /// <summary>
-        /// The auto-property defaults to false, not the DefaultValue of true, unless it is set.
+        /// True unless set, as its DefaultValue says, so the designer can leave it out.
         /// </summary>
         [DefaultValue(true), Description("Shows or hides TabControl buttons")]
         public bool ShowTabHeaders
@@ -21,6 +21,7 @@ namespace WellaRio
 
         public TabControlEx()
         {
+            ShowTabHeaders = true;
         }
 
         protected override void WndProc( ref Message m )
