@@ -169,5 +169,83 @@ namespace Tests
             var fibonacci = new FibonacciLines(from, to, WellaRio.Settings.ColorScheme.Default, 1, DashStyle.Solid, axis, SystemFonts.DefaultFont);
             Assert.True(fibonacci.Contains(new Point(x, y)));
         }
+
+        [Fact]
+        public void DraggedMarkersKeepTheirPriceInsideTheBar()
+        {
+            // bars from 9 to 11, 10 pixels a bar and a unit
+            var axis = new Axis(new DateTime(2010, 1, 1), 0m, 10, 20m, new Rectangle(0, 0, 110, 200), AxisTests.DailyBars(20), AxisTypeEnum.DecimalLinear, false);
+            var at = new ChartPoint(new DateTime(2010, 1, 3), 10.5m);
+            foreach (ICustomElement marker in new ICustomElement[] {
+                new BuyMarker(at, at, WellaRio.Settings.ColorScheme.Default, 1, DashStyle.Solid, axis, SystemFonts.DefaultFont),
+                new SellMarker(at, at, WellaRio.Settings.ColorScheme.Default, 1, DashStyle.Solid, axis, SystemFonts.DefaultFont) })
+            {
+                Func<string, object> get = name => marker.GetType().GetProperty(name).GetValue(marker);
+                Point p = axis.Get(at, false);
+                marker.Drag(p, true);
+                marker.Drag(p + new Size(20, 0), true);
+                Assert.Equal(10.5m, get("Price"));
+                Assert.Equal(new DateTime(2010, 1, 5), get("Time"));
+                marker.Drag(p + new Size(20, -50), true);
+                Assert.Equal(11m, get("Price"));
+                marker.Drag(p, false);
+            }
+        }
+    }
+
+    public class GraphTests
+    {
+        static Bitmap Paint(IDrawableElement element, Size size)
+        {
+            var bitmap = new Bitmap(size.Width, size.Height);
+            using (Graphics g = Graphics.FromImage(bitmap))
+                element.Paint(g);
+            return bitmap;
+        }
+
+        [Fact]
+        public void DotsOutsideTheViewAreSkippedOnAnAxisAwayFromTheOrigin()
+        {
+            // view of bars 5 to 14 at x 50, 10 pixels a bar: bar 2 is left of it, bar 9 sits at x 50 + 50
+            var axis = new Axis(new DateTime(2010, 1, 6), 0m, 10, 20m, new Rectangle(50, 20, 110, 200), AxisTests.DailyBars(20), AxisTypeEnum.DecimalLinear, false);
+            var dots = new List<ChartPoint> { new ChartPoint(new DateTime(2010, 1, 3), 10m), new ChartPoint(new DateTime(2010, 1, 10), 10m) };
+            Bitmap bitmap = Paint(new DottedGraph(dots, Color.Red, axis), new Size(300, 300));
+            int y = axis.GetY(10m, false);
+            Assert.Equal(0, bitmap.GetPixel(50, y).A);
+            Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(100, y).ToArgb());
+        }
+
+        [Fact]
+        public void ALineOfOnePointDrawsNothing()
+        {
+            var axis = new Axis(new DateTime(2010, 1, 1), 0m, 10, 20m, new Rectangle(0, 0, 110, 200), AxisTests.DailyBars(20), AxisTypeEnum.DecimalLinear, false);
+            var line = new LineGraph(new List<ChartPoint> { new ChartPoint(new DateTime(2010, 1, 3), 10m) }, Color.Red, 1, DashStyle.Solid, axis);
+            Bitmap bitmap = Paint(line, new Size(120, 210));
+            Assert.Equal(0, bitmap.GetPixel(30, 100).A);
+        }
+
+        [Theory]
+        [InlineData(7 * 1440)]
+        [InlineData(30 * 1440)]
+        public void WeekAndMonthLabelsDependOnTheDisplayedBarsOnly(int interval)
+        {
+            // the same ten displayed bars, once at the end of a long history and once alone
+            Func<int, Bitmap> paintLastTen = count =>
+            {
+                var stock = Security.CreateStock("ABC", "SMART");
+                var list = new WellaRio.BarList(interval, stock, true, null);
+                for (int i = 0; i < count; i++)
+                {
+                    DateTime time = interval == 10080 ? new DateTime(2015, 1, 5).AddDays(7 * (i - count)) : new DateTime(2015, 1, 1).AddMonths(i - count);
+                    list.Add(new WellaRio.Bar(interval, 10m, 11m, 9m, 10m, 1, time, stock));
+                }
+                var axis = new Axis(list[count - 10].dateTime, 0m, 10, 20m, new Rectangle(0, 0, 600, 30), list, AxisTypeEnum.DecimalLinear, false);
+                return Paint(new TimeAxis(axis.r, axis, Color.Black, Color.White, Color.Gray, SystemFonts.DefaultFont), new Size(601, 31));
+            };
+            Bitmap alone = paintLastTen(10), afterHistory = paintLastTen(400);
+            for (int x = 0; x < alone.Width; x++)
+                for (int y = 0; y < alone.Height; y++)
+                    Assert.Equal(alone.GetPixel(x, y), afterHistory.GetPixel(x, y));
+        }
     }
 }

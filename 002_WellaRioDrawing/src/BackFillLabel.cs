@@ -66,6 +66,7 @@ namespace WellaRio.Drawing {
 			// The text's bottom-right corner is placed 50 pixels in from the area's bottom-right
 			// corner.
 			g.DrawString(backgroundText, backgroundFont, brush, area.Location + area.Size - new Size((int)tempStringSize.Width + 50, (int)tempStringSize.Height + 50));
+			backgroundFont.Dispose();
 		}
 	}
 }

@@ -76,9 +76,10 @@ namespace WellaRio.Drawing
 			Rectangle r = new Rectangle(x - barWidth / 2, Axis.GetY(Math.Max(bar.Open, bar.Close), true), barWidth, Math.Abs(Axis.GetY(bar.Close, true) - Axis.GetY(bar.Open, true)));
 			if (r.Height != 0) { 	// non-zero height of rectangle, draw full rectangle
 				g.FillRectangle(pen.Brush, r.X, r.Y, r.Width, r.Height);
-				// The outline is drawn one pixel narrower so that it stays inside the filled body.
+				// The outline is drawn one pixel narrower and shorter so that it stays inside the
+				// filled body.
 				if (r.Width >= 4 && r.Height >= 3) // if bar is big enough draw edges as well
-					g.DrawRectangle(defaultPen, r.X, r.Y, r.Width - 1, r.Height);
+					g.DrawRectangle(defaultPen, r.X, r.Y, r.Width - 1, r.Height - 1);
 			}
 			else { 	// zero (or very small) height of rectangle, draw line
 				if (r.Width != 0)

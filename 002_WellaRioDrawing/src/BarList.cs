@@ -47,11 +47,13 @@ namespace WellaRio.Drawing
 
 		public void Reset()
 		{
+			if (cache != null) cache.Dispose();
 			cache = null;
 		}
 
 		public void Refresh()
 		{
+			if (cache != null) cache.Dispose();
 			cache = null;
 		}
 

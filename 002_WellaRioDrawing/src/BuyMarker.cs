@@ -109,20 +109,23 @@ namespace WellaRio.Drawing {
 				return;
 			}
 			
-			// On the first move with the button down, the offset from the mouse to the arrow start
+			// On the first move with the button down, the offset from the mouse to the order price
 			// is remembered. Later moves keep that offset, so the marker does not jump to the
 			// cursor.
-			if (dragStartVector == null) dragStartVector = new Vector(p, markerLine.P1);
+			if (dragStartVector == null) dragStartVector = new Vector(p, priceLine.P1);
 			else {
-				// Dragging sets point from the arrow position and not the price, and drag
-				// positions are not clamped to the bar range.
+				// The price moves with the mouse and is kept in the new bar's low to high range.
 				point = this.Axis.Get(p + dragStartVector, false);
+				WellaRio.Bar bar = this.Axis.barList.Get(point.x);
+				point.y = Math.Min(Math.Max(point.y, bar.Low), bar.High);
 				Reset();
 			}
 		}
 		#endregion
 		
 		public void Reset() {
+			if (markerPen != null) { markerPen.Dispose(); mouseOverMarkerPen.Dispose(); pricePen.Dispose(); mouseOverPricePen.Dispose(); backgroundBrush.Dispose(); }
+			if (collisionRegion != null) collisionRegion.Dispose();
 			markerPen = new Pen(color, size);
 			markerPen.StartCap = LineCap.ArrowAnchor;
 			// The hover colour is the marker colour at 75 % brightness, and the pen is one pixel

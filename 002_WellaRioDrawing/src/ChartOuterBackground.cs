@@ -41,6 +41,7 @@ namespace WellaRio.Drawing
 
 		public void Reset()
 		{
+			if (cache != null) cache.Dispose();
 			cache = null;
         }
 

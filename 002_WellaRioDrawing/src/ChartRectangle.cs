@@ -30,6 +30,7 @@ namespace WellaRio.Drawing
 
 		public void Reset()
 		{
+			if (cache != null) cache.Dispose();
 			cache = null;
 			// The frame is computed here and not in Paint, so a change to the axis size takes
 			// effect only after Reset. Refresh keeps the old frame.

@@ -35,9 +35,9 @@ namespace WellaRio.Drawing {
                 // width of 7 gives a 3.5 pixel radius.
                 float ellipseWidth = Bar.GetWidth(Axis) / 2f; // make ellipse equal to width of bar
 			    int x = axis.GetX(p.x, true);
-			    // The x comes from the zero-origin copy of the axis but is compared with the edges
-			    // of the panel axis rectangle.
-			    if (x == Axis.r.X || x == Axis.r.Right)
+			    // The x comes from the zero-origin copy of the axis, so it is compared with that
+			    // copy's edges, where GetX puts the points outside the view.
+			    if (x == axis.r.X || x == axis.r.Right)
 			        continue; // don't draw barts that are not within the chart area
 			    int y = axis.GetY(p.y, true);
 			    RectangleF dot = new RectangleF(x,y,0,0);	
@@ -49,6 +49,7 @@ namespace WellaRio.Drawing {
 
 		public void Reset()
 		{
+			if (cache != null) cache.Dispose();
 			cache = null;
 			// The brush is built from Color, so changing Color needs a Reset. Refresh keeps the
 			// old brush.
@@ -57,6 +58,7 @@ namespace WellaRio.Drawing {
 
 		public void Refresh()
 		{
+			if (cache != null) cache.Dispose();
 			cache = null;
 		}
 

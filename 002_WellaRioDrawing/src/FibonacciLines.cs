@@ -236,6 +236,8 @@ namespace WellaRio.Drawing
 
         public void Reset()
         {
+            if (pen != null) { pen.Dispose(); mouseOverPen.Dispose(); determiningLinePen.Dispose(); determiningLineMouseOverPen.Dispose(); }
+            if (collisionRegion != null) { collisionRegion.Dispose(); p1CollisionRegion.Dispose(); p2CollisionRegion.Dispose(); }
             pen = new Pen(color, width);
             pen.DashStyle = dashStyle;
             // The hover pen is the colour darkened to 75% per channel and one pixel wider; alpha

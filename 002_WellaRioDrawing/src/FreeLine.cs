@@ -169,6 +169,7 @@ namespace WellaRio.Drawing
 
         public void Reset()
         {
+            if (pen != null) { pen.Dispose(); mouseOverPen.Dispose(); collisionRegion.Dispose(); p1CollisionRegion.Dispose(); p2CollisionRegion.Dispose(); }
             pen = new Pen(color, width);
             pen.DashStyle = dashStyle;
             // Hover pen is the colour at 75% brightness and one pixel wider; alpha becomes opaque.

@@ -135,6 +135,8 @@ namespace WellaRio.Drawing
 
         public void Reset()
         {
+            if (pen != null) { pen.Dispose(); mouseOverPen.Dispose(); }
+            if (collisionRegion != null) collisionRegion.Dispose();
             pen = new Pen(color, width);
             pen.DashStyle = dashStyle;
             mouseOverPen = new Pen(Color.FromArgb((int)(color.R * .75), (int)(color.G * .75), (int)(color.B * .75)), width + 1);

@@ -55,12 +55,13 @@ namespace WellaRio.Drawing
             {
                 points.Add(Axis.Get(p, true));
             });
-            // An empty list draws nothing.
-            if (points.Count > 0) g.DrawLines(pen, points.ToArray());
+            // A line needs two points; fewer draw nothing.
+            if (points.Count > 1) g.DrawLines(pen, points.ToArray());
         }
 
         public void Reset()
         {
+            if (cache != null) cache.Dispose();
             cache = null;
             pen = new Pen(Color, width);
             pen.DashStyle = dashStyle;
@@ -72,6 +73,7 @@ namespace WellaRio.Drawing
 
         public void Refresh()
         {
+            if (cache != null) cache.Dispose();
             cache = null;
         }
 

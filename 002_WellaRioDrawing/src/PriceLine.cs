@@ -143,6 +143,8 @@ namespace WellaRio.Drawing
 
 		public void Reset()
 		{
+			if (pen != null) { pen.Dispose(); mouseOverPen.Dispose(); }
+			if (collisionRegion != null) collisionRegion.Dispose();
 			pen = new Pen(color, width);
 			pen.DashStyle = dashStyle;
 			// Hover pen is the line colour scaled to 75% per channel and one pixel wider, e.g.

@@ -42,6 +42,7 @@ namespace WellaRio.Drawing
 			path.AddArc(rect.X + rect.Width - radius, rect.Y + rect.Height - radius, radius, radius, 0, 90);
 			path.AddArc(rect.X, rect.Y + rect.Height - radius, radius, radius, 90, 90);
 			g.FillPath(brush, path);
+			path.Dispose();
 		}
 
 		#endregion

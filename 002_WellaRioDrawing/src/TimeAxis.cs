@@ -122,7 +122,7 @@ namespace WellaRio.Drawing
 				SizeF labelSize = g.MeasureString(new DateTime(2000, 10, 20).ToString(TimeFormat.VeryShortDatePattern),
 					font);
 				labelCount = (int)Axis.r.Width / (int)(labelSize.Width * 1.2);
-				int barCount = Axis.barList.Count;
+				int barCount = Axis.DisplayedList.Count;
 				int barCountInMonth = Axis.DisplayedList.Select(b => b.dateTime.Year * 100 + b.dateTime.Month)
 					.Distinct().Count();
 				if (barCount <= labelCount)
@@ -136,7 +136,7 @@ namespace WellaRio.Drawing
 				SizeF labelSize = g.MeasureString(new DateTime(2000, 10, 20).ToString(TimeFormat.VeryShortDatePattern),
 					font);
 				labelCount = (int)Axis.r.Width / (int)(labelSize.Width * 1.2);
-				int barCount = Axis.barList.Count;
+				int barCount = Axis.DisplayedList.Count;
 				if (barCount <= labelCount)
 					drawMonths = true;
 				drawYears = true;
@@ -384,6 +384,7 @@ namespace WellaRio.Drawing
 
 		public void Reset()
 		{
+			if (cache != null) cache.Dispose();
 			cache = null;
 			// Axis is rebuilt at origin with the same size because drawing goes to a cache bitmap
 			// placed at axisArea later.

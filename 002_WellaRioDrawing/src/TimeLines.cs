@@ -160,6 +160,7 @@ namespace WellaRio.Drawing
 
 		public void Reset()
 		{
+			if (cache != null) cache.Dispose();
 			cache = null;
 			paintLocation = initialAxis.r.Location;
 			axis = new Axis(initialAxis, new Rectangle(Point.Empty, initialAxis.r.Size));
@@ -168,6 +169,7 @@ namespace WellaRio.Drawing
 			paintMonthLines = false;
 			paintRTHLines = false;
 
+			if (pens != null) foreach (Pen pen in pens) pen.Dispose();
 			pens = new Pen[maxAllowedLines];
 			pens[0] = new Pen(Color);
 			pens[0].DashStyle = DashStyle.Dot;

@@ -40,11 +40,13 @@ namespace WellaRio.Drawing
 
 		public void Reset()
 		{
+			if (cache != null) cache.Dispose();
 			cache = null;
 		}
 
 		public void Refresh()
 		{
+			if (cache != null) cache.Dispose();
 			cache = null;
 		}
 

@@ -65,12 +65,14 @@ namespace WellaRio.Drawing
             // Step is computed from the axis height and font, so a larger font gives fewer ticks.
             stepPerValue = ValuesRange.GetRoundedStep(Axis.YRange, axisArea.Height, font);
             
+            if (cache != null) cache.Dispose();
             cache = null; // invalidate cache
 
             // The axis is moved to the origin because PaintToCache draws into a bitmap whose
             // top-left is the axis area's location.
             Axis = new Axis(Axis, new Rectangle(Point.Empty, Axis.r.Size));
 
+            if (brush != null) { brush.Dispose(); axisPen.Dispose(); }
             brush = new SolidBrush(Color);
             axisPen = new Pen(axisColor);
         }

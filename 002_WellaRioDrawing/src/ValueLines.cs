@@ -59,11 +59,13 @@ namespace WellaRio.Drawing
                     break;
                 g.DrawLine(pen, axis.r.Left, y, axis.r.Right, y);
             }
+            pen.Dispose();
         }
 
         public void Reset()
         {
             stepPerValue = ValuesRange.GetRoundedStep(initialAxis.YRange, initialAxis.r.Height, font);
+            if (cache != null) cache.Dispose();
             cache = null; // invalidate cache
             // Must be read before the axis is replaced on the next line.
             paintLocation = initialAxis.r.Location; // otherwise it's lost below with the Axis translated to Point.Empty

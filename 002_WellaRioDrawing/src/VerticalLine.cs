@@ -126,6 +126,7 @@ namespace WellaRio.Drawing
         #region IDrawableElement
         public void Reset()
         {
+            if (pen != null) { pen.Dispose(); mouseOverPen.Dispose(); }
             pen = new Pen(color, width);
             pen.DashStyle = dashStyle;
             // Hover pen is the line color darkened to 75% and one pixel wider.
