@@ -127,18 +127,16 @@ namespace WellaRio.Indicators
                 smaTPValues[index] = tmpValue2;
 
                 decimal tmpValue3 = 0;
-                // The deviation adds each bar's distance from the average stored at that bar, not
-                // from the current average. Before a full period the sum is still divided by
-                // _period, not by index+1.
+                // The mean deviation is each bar's distance from the current average, over the
+                // index+1 values there are so far.
                 for (int i = 0; i <= index; i++)
                 {
-                    tmpValue3 += System.Math.Abs(tpValues[i] - smaTPValues[i]);
+                    tmpValue3 += System.Math.Abs(tpValues[i] - tmpValue2);
                 }
-                decimal tmpValue4 = tmpValue3 / _period;
+                decimal tmpValue4 = tmpValue3 / (index + 1);
 
-                // 0.015 is the usual CCI scale factor. If every deviation is 0 (flat prices), this
-                // divides by zero and throws.
-                decimal CCI1 = (tmpValue1 - tmpValue2) / (0.015m * tmpValue4);
+                // 0.015 is the usual CCI scale factor. Flat prices have no deviation and give 0.
+                decimal CCI1 = tmpValue4 == 0 ? 0 : (tmpValue1 - tmpValue2) / (0.015m * tmpValue4);
                 values[index] = CCI1;
                 return;
             }
@@ -154,14 +152,15 @@ namespace WellaRio.Indicators
                 smaTPValues[index] = tmpValue2;
 
                 decimal tmpValue3 = 0;
-                // Deviation window covers the last _period bars, index-_period+1 to index.
+                // Deviation window covers the last _period bars, index-_period+1 to index,
+                // measured from the current average.
                 for (int i = index - _period + 1; i <= index; i++)
                 {
-                    tmpValue3 += System.Math.Abs(tpValues[i] - smaTPValues[i]);
+                    tmpValue3 += System.Math.Abs(tpValues[i] - tmpValue2);
                 }
                 decimal tmpValue4 = tmpValue3 / _period;
 
-                decimal CCI1 = (tmpValue1 - tmpValue2) / (0.015m * tmpValue4);
+                decimal CCI1 = tmpValue4 == 0 ? 0 : (tmpValue1 - tmpValue2) / (0.015m * tmpValue4);
                 values[index] = CCI1;
                 return;
             }

@@ -78,12 +78,12 @@ namespace WellaRio.Indicators
                 cmfValues.Add(0);
             }
 
-            // An empty bar copies both the flow and the ratio from the previous bar, so the window
-            // sums later include that copied flow again.
+            // An empty bar has no money flow of its own and copies the ratio from the previous
+            // bar.
             if (chart[index].IsEmpty())
             {
                 if (index == 0) return;
-                adValues[index] = adValues[index - 1];
+                adValues[index] = 0;
                 cmfValues[index] = cmfValues[index - 1];
                 return;
             }
@@ -101,19 +101,21 @@ namespace WellaRio.Indicators
             if (index < _period)
             {
                 // Before a full period exists, the numerator sums every bar from 0 to index while
-                // the denominator is the volume from GetLast(index, _period). A zero volume total
-                // throws a divide-by-zero here.
-                tmpValue2 = adValues.Take(index + 1).Sum() / chart.GetLast(index, _period).Sum(b => b.Volume);
+                // the denominator is the volume from GetLast(index, _period), the same bars. A zero
+                // volume total has no flow either and gives 0.
+                decimal volume = chart.GetLast(index, _period).Sum(b => b.Volume);
+                tmpValue2 = volume == 0 ? 0 : adValues.Take(index + 1).Sum() / volume;
             }
             else
             {
                 // Once index reaches the period, exactly the last _period money-flow values
                 // (index-_period+1 to index) are summed and divided by the same window's total
                 // volume. Example: period 21 at index 30 uses bars 10..30.
-                tmpValue2 = adValues
+                decimal volume = chart.GetLast(index, _period).Sum(b => b.Volume);
+                tmpValue2 = volume == 0 ? 0 : adValues
                         .Skip(index - _period + 1)
                         .Take(_period)
-                        .Sum() / chart.GetLast(index, _period).Sum(b => b.Volume);
+                        .Sum() / volume;
             }
 
             cmfValues[index] = tmpValue2;

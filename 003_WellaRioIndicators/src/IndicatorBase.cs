@@ -254,6 +254,8 @@ namespace WellaRio.Indicators
             if (axis.barList.Count == 0)
                 return;
 
+            // The plotted points start at the first displayed bar, so bar i is point i - first.
+            int first = bl.IndexOf(axis.DisplayedList.First());
             int end = bl.IndexOf(axis.DisplayedList.Last());
             for (int i = index; i <= end; i++)
             {
@@ -264,8 +266,8 @@ namespace WellaRio.Indicators
                 if (lastMatch >= valuesList[0].Count)
                     return;
                 for (int k = 0; k < indicatorValueList.Length; k++)
-                    if (i < indicatorValueList[k].Values.Count)
-                        indicatorValueList[k].Values[i] = new ChartPoint(indicatorValueList[k].Values[i].x,
+                    if (i - first < indicatorValueList[k].Values.Count)
+                        indicatorValueList[k].Values[i - first] = new ChartPoint(indicatorValueList[k].Values[i - first].x,
                                                                         valuesList[k][lastMatch]);
                     else
                         indicatorValueList[k].Values.Add(new ChartPoint(bl[i].dateTime, valuesList[k][lastMatch]));

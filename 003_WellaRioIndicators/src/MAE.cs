@@ -159,10 +159,9 @@ namespace WellaRio.Indicators
 			}
 			else
 			{
-				// The rolling SMA is passed values[index - Period], an earlier average in this
-				// list, not the close that leaves the window.
+				// The rolling SMA takes in the new close and drops the one leaving the window.
 				valueIndex2 = SMA.Compute(values[index - 1], bars[index].Close,
-					values[index - Period], Period);
+					bars[index - Period].Close, Period);
 
 				values[index] = valueIndex2;
 			}

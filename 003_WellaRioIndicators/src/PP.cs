@@ -233,19 +233,18 @@ namespace WellaRio.Indicators
                 decimal low = 0;
                 decimal close = 0;
 
-                // Finds the daily bar for this bar's day in the baseInterval series and steps back
-                // one to reach the previous day; the result is -1 for the first day or when the
-                // day is not found.
-                int previousDayIndex = bars.chart[baseInterval].IndexOf(Bar.ToBarTime(bars[index].dateTime, Bar.dayTotalMinutes)) - 1;
+                // The previous day is made of the source bars of the last earlier day that has
+                // any, so daily and intraday BaseIntervals give the same high, low and close.
+                List<Bar> earlier = bars.Take(index).Where(b => !b.IsEmpty() && b.dateTime.Date < bars[index].dateTime.Date).ToList();
 
                 // Without a previous day, high, low and close stay 0, so every level is computed
                 // as 0.
-                if (previousDayIndex >= 0)
+                if (earlier.Count > 0)
                 {
-                    Bar previousDay = bars.chart[baseInterval][previousDayIndex];
-                    high = previousDay.High;
-                    low = previousDay.Low;
-                    close = previousDay.Close;
+                    List<Bar> previousDay = earlier.Where(b => b.dateTime.Date == earlier.Last().dateTime.Date).ToList();
+                    high = previousDay.Max(b => b.High);
+                    low = previousDay.Min(b => b.Low);
+                    close = previousDay.Last().Close;
                 }
 
                 Compute(high, low, close, out pp, out r1, out r2, out r3, out s1, out s2, out s3);

@@ -102,12 +102,13 @@ namespace WellaRio.Indicators
                 return;
             }
            
-            // All three EMAs are seeded with the first close, and TRIX and the signal start at 0.
-            if (index == 0)
+            // All three EMAs are seeded with the first close of a non-empty bar, and TRIX and the
+            // signal start at 0. Leading empty bars leave the EMAs at 0 until then.
+            if (index == 0 || ema1values[index - 1] == 0)
             {
-                ema1values[index] = bars[0].Close;
-                ema2values[index] = bars[0].Close;
-                ema3values[index] = bars[0].Close;
+                ema1values[index] = bars[index].Close;
+                ema2values[index] = bars[index].Close;
+                ema3values[index] = bars[index].Close;
                 trixValues[index] = 0;
                 signalValues[index] = 0;
                 return;

@@ -207,8 +207,9 @@ namespace WellaRio.Indicators
 				return;
 			}
 
-			// Until lagLookBack bars exist, the series is seeded with the first bar's close.
-			if (index < lagLookBack)
+			// Until lagLookBack bars exist, the series is seeded with the first bar's close; with no
+			// lag the first bar seeds it.
+			if (index < lagLookBack || index == 0)
 			{
 				values[index] = bars[0].Close;
 				return;
