@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using WellaRio;
 using WellaRio.AxisProvider;
@@ -100,6 +101,7 @@ namespace Tests
             Assert.Equal("100310,1000,10.5,12,9.25,11,100", bar.ToString());
             Assert.Equal(bar.dateTime, read.dateTime);
             Assert.Equal(bar.Low, read.Low);
+            Assert.Contains(read, new HashSet<Bar> { bar });
             Assert.Null(Bar.FromCSV(5, "100310,1000,1,2,3", Stock));
         }
     }
@@ -171,6 +173,16 @@ namespace Tests
             Assert.Equal(100, axis.GetY((decimal)Math.Sqrt(1000), false));
             Assert.Equal(200, axis.GetY(10m, false));
             Assert.Equal(31.62m, Math.Round(axis.GetYValue(100), 2));
+        }
+
+        [Fact]
+        public void APointerPastAViewBeyondTheLastBarGivesTheLastBar()
+        {
+            var axis = new Axis(new DateTime(2010, 1, 16), 0m, 10, 20m, new Rectangle(0, 0, 110, 200), DailyBars(20), AxisTypeEnum.DecimalLinear, false);
+            Assert.Equal(19, axis.GetXValueNormalized(200));
+            Assert.Equal(new DateTime(2010, 1, 20), axis.GetXValue(200, true));
+            // a panel under two font heights still gets a step
+            Assert.Equal(20m, ValuesRange.GetRoundedStep(10m, 20, SystemFonts.DefaultFont));
         }
 
         [Fact]

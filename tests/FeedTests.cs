@@ -89,6 +89,30 @@ namespace Tests
             Assert.Equal(line, first.ToString());
             Assert.Same(strategy.Security, first.Security);
             Assert.False(server.IsBackFilling);
+
+            // the same close in the machine's own time
+            var local = new TestStrategy("ACME", 5);
+            server.SubscribeHistoricalData(local, TimeZoneInfo.ConvertTime(Close, local.Security.TimeZone, TimeZoneInfo.Local), 5, Duration.Day, false);
+            Assert.True(local.Done.WaitOne(10000));
+            Assert.Equal(78, local.Bars.Count);
+        }
+
+        [Fact]
+        public void PositionsAreFoundForAnEqualSecurity()
+        {
+            var contract = new TWSLib.Contract { symbol = "ACME", secType = "OPT", exchange = "SMART", expiry = "20261218", strike = 90, right = "C" };
+            Security option = (Security)typeof(TWSServer).GetMethod("FromContract", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(server, new object[] { contract });
+            server.Portfolio[option] = 3;
+            try
+            {
+                var strategy = new TestStrategy("ACME", 5) { Security = Security.CreateOption("ACME", "SMART", new DateTime(2026, 12, 18), 90m, OptionRight.Call) };
+                Assert.Equal(3, server.GetPosition(strategy));
+            }
+            finally
+            {
+                server.Portfolio.Remove(option);
+            }
         }
 
         [Fact]

@@ -53,11 +53,13 @@ namespace WellaRio
             this.r = r;
             this.barList = bl;
             // The start time is aligned to the bar interval before lookup; if no bar has that time
-            // the view starts at the first bar.
+            // the view, and x with it, starts at the first bar.
             this.xNormalized = this.barList.IndexOf(Bar.ToBarTime(this.x, this.barList.Interval));
             if (this.xNormalized == -1)
             {
                 this.xNormalized = 0;
+                if (this.barList.Count != 0)
+                    this.x = this.barList[0].dateTime;
             }
             // The last visible index may lie past the end of the list; xMaximum then falls back to
             // the last bar, or to x when the list is empty.
@@ -227,7 +229,8 @@ namespace WellaRio
             }
             else if (fitInRange && x > this.r.Right)
             {
-                return this.xMaximumNormalized;
+                // A view reaching past the last bar ends at the last bar.
+                return Math.Min(this.xMaximumNormalized, Math.Max(0, this.barList.Count - 1));
             }
 
             // Inverse of GetX: subtracting one xScale undoes the reserved slot before rounding to

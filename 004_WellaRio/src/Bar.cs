@@ -485,12 +485,11 @@ namespace WellaRio
         }
 
         /// <summary>
-        /// The hash does not follow Equals, so equal bars may hash differently in hashed
-        /// collections.
+        /// Built from interval and start time, as Equals compares them.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.Interval.GetHashCode() ^ this.dateTime.GetHashCode();
         }
     }
 }

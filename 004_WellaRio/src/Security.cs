@@ -227,12 +227,12 @@ namespace WellaRio
 			}
 		}
 		/// <summary>
-		/// The hash is by reference while Equals compares by value, so equal instances can have
-		/// different hashes. This matters for dictionaries and hash sets.
+		/// Built from fields that Equals compares, so equal instances hash alike in dictionaries
+		/// and hash sets.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return this.SecurityType.GetHashCode() ^ (this.Symbol ?? string.Empty).GetHashCode() ^ (this.Exchange ?? string.Empty).GetHashCode();
 		}
 
 		/// <summary>

@@ -324,7 +324,7 @@ namespace WellaRio
 
         /// <summary>
         /// Maps a broker contract to a Security; unknown secType values become cash. Expiry is
-        /// parsed as year and month, so a longer expiry string fails to parse.
+        /// parsed as year and month, or as a full date.
         /// </summary>
         private Security FromContract(TWSLib.IContract contract)
         {
@@ -335,16 +335,16 @@ namespace WellaRio
                 symbol = Security.CreateStock(contract.symbol, contract.exchange);
             else if (contract.secType == "OPT")
                 symbol = Security.CreateOption(contract.symbol, contract.exchange,
-                    DateTime.ParseExact(contract.expiry, "yyyyMM", CultureInfo.InvariantCulture),
+                    DateTime.ParseExact(contract.expiry, new[] { "yyyyMM", "yyyyMMdd" }, CultureInfo.InvariantCulture, DateTimeStyles.None),
                     (decimal)contract.strike, contract.right[0] == 'P' ? OptionRight.Put : OptionRight.Call);
             else if (contract.secType == "FUT")
                 symbol = Security.CreateFuture(contract.symbol, contract.exchange,
-                    DateTime.ParseExact(contract.expiry, "yyyyMM", CultureInfo.InvariantCulture));
+                    DateTime.ParseExact(contract.expiry, new[] { "yyyyMM", "yyyyMMdd" }, CultureInfo.InvariantCulture, DateTimeStyles.None));
             else if (contract.secType == "IND")
                 symbol = Security.CreateIndex(contract.symbol, contract.exchange);
             else if (contract.secType == "FOP")
                 symbol = Security.CreateOption(contract.symbol, contract.exchange,
-                    DateTime.ParseExact(contract.expiry, "yyyyMM", CultureInfo.InvariantCulture),
+                    DateTime.ParseExact(contract.expiry, new[] { "yyyyMM", "yyyyMMdd" }, CultureInfo.InvariantCulture, DateTimeStyles.None),
                     (decimal)contract.strike, contract.right[0] == 'P' ? OptionRight.Put : OptionRight.Call);
             else
                 symbol = Security.CreateCash(contract.symbol, contract.exchange);
@@ -582,9 +582,11 @@ namespace WellaRio
 
                 string dateTime = string.Empty;
 
-                // Unspecified and Local times are read as wall time in the security's zone and
-                // sent as GMT, e.g. 16:00 Eastern becomes 21:00 GMT in winter.
-                if (endDateTime.Kind == DateTimeKind.Local || endDateTime.Kind == DateTimeKind.Unspecified)
+                // Unspecified times are read as wall time in the security's zone and Local ones in
+                // the machine's, and sent as GMT, e.g. 16:00 Eastern becomes 21:00 GMT in winter.
+                if (endDateTime.Kind == DateTimeKind.Local)
+                    endDateTime = endDateTime.ToUniversalTime();
+                else if (endDateTime.Kind == DateTimeKind.Unspecified)
                     endDateTime = TimeZoneInfo.ConvertTimeToUtc(endDateTime, strategy.Security.TimeZone);
                 dateTime = endDateTime.ToString("yyyyMMdd HH:mm:ss") + " GMT";
 

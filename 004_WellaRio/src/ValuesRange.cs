@@ -22,8 +22,8 @@ namespace WellaRio
         public static decimal GetRoundedStep(decimal range, int area, Font font)
         {
             // Allows one label per two font heights, e.g. 300 px with a 15 px font gives 10
-            // labels; fewer than one label gives a zero divisor.
-            int maxCount = (int)(area / (font.GetHeight() * 2f));
+            // labels, and at least one.
+            int maxCount = Math.Max(1, (int)(area / (font.GetHeight() * 2f)));
 
             decimal minimalStep = range / maxCount;
 
