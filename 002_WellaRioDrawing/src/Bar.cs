@@ -49,7 +49,7 @@ namespace WellaRio.Drawing
 			int x = Axis.GetX(bar.dateTime, true);
 			// A GetX result that falls exactly on the left or right edge of the axis rectangle
 			// marks a bar outside the visible range.
-			if (x == Axis.r.X || x == Axis.r.Right) return; // don't draw barts that are not within the chart area
+			if (x == Axis.r.X || x == Axis.r.Right) { pen.Dispose(); return; } // don't draw barts that are not within the chart area
 			int barWidth = GetWidth(Axis);
 
 			g.DrawLine(pen, x, Axis.GetY(bar.High, true),  x, Axis.GetY(bar.Low,  true)); // draw "High to Low" line
@@ -57,6 +57,7 @@ namespace WellaRio.Drawing
 			// each half the bar width long.
 			g.DrawLine(pen, x - barWidth / 2, Axis.GetY(bar.Open, true),  x, Axis.GetY(bar.Open, true));          // draw open tick
 			g.DrawLine(pen, x, Axis.GetY(bar.Close, true), x + barWidth / 2, Axis.GetY(bar.Close, true));          // draw close tick
+			pen.Dispose();
 		}
 
 		private void PaintCandlestickBar(Graphics g)
@@ -66,7 +67,7 @@ namespace WellaRio.Drawing
 
 			// calculate x coordinate of center of bar
 			int x = Axis.GetX(bar.dateTime, true);
-			if (x == Axis.r.X || x == Axis.r.Right) return; // don't draw barts that are not within the chart area
+			if (x == Axis.r.X || x == Axis.r.Right) { defaultPen.Dispose(); pen.Dispose(); return; } // don't draw barts that are not within the chart area
 			int barWidth = GetWidth(Axis);
 
 			g.DrawLine(defaultPen, x, Axis.GetY(bar.High, true), x, Axis.GetY(bar.Low, true));   // draw high-line of bar
@@ -85,6 +86,8 @@ namespace WellaRio.Drawing
 				if (r.Width != 0)
 					g.DrawLine(pen, r.X,r.Y, r.Right - 1, r.Y); // -1 is required because the end-point is not supposed to be drawn
 			}
+			defaultPen.Dispose();
+			pen.Dispose();
 		}
 
 		public void Reset()

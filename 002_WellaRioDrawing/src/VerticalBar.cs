@@ -39,7 +39,7 @@ namespace WellaRio.Drawing
             int x = Axis.GetX(chartPoint.x, true);
             // A bar landing exactly on the left or right edge of the axis area is skipped, so
             // half-bars are not drawn over the border.
-            if (x == Axis.r.X || x == Axis.r.Right) return;
+            if (x == Axis.r.X || x == Axis.r.Right) { brush.Dispose(); return; }
             // Bar width is half the x scale, forced odd so it centres on x, and capped at 23.
             // Example: xScale 10 gives 5; xScale 12 gives 6, then 7.
             int bw = (int)Math.Round(Axis.xScale / 2);
@@ -63,6 +63,7 @@ namespace WellaRio.Drawing
             }
             // A zero-height bar, such as a value of exactly zero, is not filled.
             if (r.Height != 0) g.FillRectangle(brush, r.X, r.Y, r.Width, r.Height);
+            brush.Dispose();
         }
     }
 }

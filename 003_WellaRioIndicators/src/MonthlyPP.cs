@@ -153,11 +153,14 @@ namespace WellaRio.Indicators
 			}
 
 			// Empty bars copy every level and the month from the previous bar; an empty first bar
-			// keeps zeros.
+			// keeps zeros and records no month, so the first real bar looks its levels up.
 			if (bars[index].IsEmpty())
 			{
 				if (index == 0)
+				{
+					dates[0] = 0;
 					return;
+				}
 
 				ppValues[index] = ppValues[index - 1];
 				r1Values[index] = r1Values[index - 1];

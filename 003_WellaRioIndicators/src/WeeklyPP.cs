@@ -376,14 +376,14 @@ namespace WellaRio.Indicators
 				decimal close = 0m;
 				Bar bar;
 
-				// Finds this bar's week in the base-interval bars and steps back one to reach the
+				// Finds this bar's week in the source bars and steps back one to reach the
 				// prior week; if the week is not found or is the first, the result is below zero.
-				int previousIndex = bars.chart[BaseInterval].IndexOf(Bar.ToBarTime(bars[index].dateTime, Bar.weekTotalMinutes)) - 1;
+				int previousIndex = bars.IndexOf(Bar.ToBarTime(bars[index].dateTime, Bar.weekTotalMinutes)) - 1;
 
 				// With no prior week, high, low and close stay zero and PP.Compute gets all zeros.
 				if (previousIndex >= 0)
 				{
-					bar = bars.chart[BaseInterval][previousIndex];
+					bar = bars[previousIndex];
 					high = bar.High;
 					low = bar.Low;
 					close = bar.Close;
