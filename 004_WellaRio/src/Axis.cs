@@ -83,7 +83,7 @@ namespace WellaRio
             this.xRange = this.xMaximum - this.x;
             // One extra slot is reserved so bars sit one slot in from the left edge. Example:
             // width 500 and 99 bars give a scale of 5 pixels per bar.
-            this.xScale = (decimal)this.r.Width / (this.xRangeNormalized + 1) ;
+            this.xScale = (decimal)this.r.Width / (this.xRangeNormalized + 1);
         }
 
         public Axis(Axis axis, Rectangle r)
@@ -178,7 +178,7 @@ namespace WellaRio
             }
             else
             {
-                return (int)Math.Round(this.xScale * (decimal)(x - this.xNormalized) + this.xScale) + this.r.X;
+                return (int)Math.Round(this.xScale * (x - this.xNormalized) + this.xScale) + this.r.X;
             }
         }
 
@@ -235,7 +235,7 @@ namespace WellaRio
 
             // Inverse of GetX: subtracting one xScale undoes the reserved slot before rounding to
             // the nearest bar.
-            int newXI = (int)Math.Round(((decimal)(x - this.r.X) - xScale) / xScale);
+            int newXI = (int)Math.Round((x - this.r.X - xScale) / xScale);
             int newX = this.xNormalized + newXI;
             // The result is always clamped to a valid list index, or 0 when the list is empty.
             if (newX >= 0 && newX < this.barList.Count)

@@ -14,9 +14,9 @@ namespace WellaRio
         public static TimeSpan week = TimeSpan.FromDays(7);
         public static TimeSpan month = TimeSpan.FromDays(30);
 
-        public static int dayTotalMinutes = (int)TimeSpan.FromDays(1).TotalMinutes;
-        public static int weekTotalMinutes = (int)TimeSpan.FromDays(7).TotalMinutes;
-        public static int monthTotalMinutes = (int)TimeSpan.FromDays(30).TotalMinutes;
+        public static int dayTotalMinutes = (int)day.TotalMinutes;
+        public static int weekTotalMinutes = (int)week.TotalMinutes;
+        public static int monthTotalMinutes = (int)month.TotalMinutes;
         public DateTime dateTime;
 
         private decimal h;
@@ -324,7 +324,7 @@ namespace WellaRio
         /// Expects seven fields: yyMMdd, HHmm, open, high, low, close, volume. A wrong field count
         /// or bad date returns null; bad numbers throw from Parse.
         /// </summary>
-        public static Bar FromCSV(int bi, string record, Security sec)
+        public static Bar FromCSV(int barInterval, string record, Security sec)
         {
             string[] values = record.Split(new[] { ',' });
             if (values.Length != 7)
@@ -346,7 +346,7 @@ namespace WellaRio
             decimal low = decimal.Parse(values[4], CultureInfo.InvariantCulture);
             decimal close = decimal.Parse(values[5], CultureInfo.InvariantCulture);
             int volume = int.Parse(values[6]);
-            return new Bar(bi, open, high, low, close, volume, dateTime, sec);
+            return new Bar(barInterval, open, high, low, close, volume, dateTime, sec);
         }
 
         public override string ToString()
@@ -405,12 +405,12 @@ namespace WellaRio
             var barTs = TimeSpan.FromMinutes(interval);
             if (interval < 60)
             {
-                return TimeSpan.FromMinutes(ts.TotalMinutes - (int)(ts.Minutes % interval));
+                return TimeSpan.FromMinutes(ts.TotalMinutes - ts.Minutes % interval);
             }
 
             if (barTs < day)
             {
-                return TimeSpan.FromHours(((int)ts.TotalHours) - ((int)(ts.Hours % barTs.Hours)));
+                return TimeSpan.FromHours((int)ts.TotalHours - ts.Hours % barTs.Hours);
             }
 
             if (barTs < week)

@@ -12,7 +12,7 @@ namespace WellaRio
     {
         public object syncRoot = new object();
         
-        #region RTH chart memeber properties
+        #region RTH chart member properties
         public TimeSpan rthTradeSessionStart; // Chart is the place where all boundaries are respected
         public TimeSpan rthTradeSessionEnd;
         public TimeSpan preMarketStart;
@@ -31,8 +31,8 @@ namespace WellaRio
                 if (!security.IsEmpty()) throw new ApplicationException("Can not set security on chart that has been already used. Use new chart instead");                
                 if (value == null) return;
                 security = value;
-                foreach (BarList bar in rth.Values) bar.Security = value;
-                foreach (BarList bar in outsideRTH.Values) bar.Security = value;
+                foreach (BarList barList in rth.Values) barList.Security = value;
+                foreach (BarList barList in outsideRTH.Values) barList.Security = value;
                 
                 // Pushes the new session times into the existing bar lists. These are copied
                 // without the rounding the BarList constructor applies.
@@ -66,7 +66,7 @@ namespace WellaRio
                 rthTradeSessionStart = Security.rthTradeSessionStart;
                 rthTradeSessionEnd = Security.rthTradeSessionEnd;
                 preMarketStart = Security.preMarketStart;
-                afterMarketEnd = Security.afterMarketEnd;;
+                afterMarketEnd = Security.afterMarketEnd;
             }
             else
             { // Chart with a default security

@@ -207,11 +207,11 @@ namespace WellaRio
 
                 lock (trackingSyncRoot)
                 {
-                    var symbol = FromContract(e.contract);
+                    var security = FromContract(e.contract);
 
                     // SingleOrDefault throws if two strategies share a security; AddStrategy
                     // refuses such duplicates.
-                    strategy = strategyList.Where(s => s.Security == symbol).SingleOrDefault();
+                    strategy = strategyList.Where(s => s.Security == security).SingleOrDefault();
 
                     if (strategy == null)
                         return;
@@ -328,29 +328,29 @@ namespace WellaRio
         /// </summary>
         private Security FromContract(TWSLib.IContract contract)
         {
-            Security symbol = null;
+            Security security = null;
 
             // get security type
             if (contract.secType == "STK")
-                symbol = Security.CreateStock(contract.symbol, contract.exchange);
+                security = Security.CreateStock(contract.symbol, contract.exchange);
             else if (contract.secType == "OPT")
-                symbol = Security.CreateOption(contract.symbol, contract.exchange,
+                security = Security.CreateOption(contract.symbol, contract.exchange,
                     DateTime.ParseExact(contract.expiry, new[] { "yyyyMM", "yyyyMMdd" }, CultureInfo.InvariantCulture, DateTimeStyles.None),
                     (decimal)contract.strike, contract.right[0] == 'P' ? OptionRight.Put : OptionRight.Call);
             else if (contract.secType == "FUT")
-                symbol = Security.CreateFuture(contract.symbol, contract.exchange,
+                security = Security.CreateFuture(contract.symbol, contract.exchange,
                     DateTime.ParseExact(contract.expiry, new[] { "yyyyMM", "yyyyMMdd" }, CultureInfo.InvariantCulture, DateTimeStyles.None));
             else if (contract.secType == "IND")
-                symbol = Security.CreateIndex(contract.symbol, contract.exchange);
+                security = Security.CreateIndex(contract.symbol, contract.exchange);
             else if (contract.secType == "FOP")
-                symbol = Security.CreateOption(contract.symbol, contract.exchange,
+                security = Security.CreateOption(contract.symbol, contract.exchange,
                     DateTime.ParseExact(contract.expiry, new[] { "yyyyMM", "yyyyMMdd" }, CultureInfo.InvariantCulture, DateTimeStyles.None),
                     (decimal)contract.strike, contract.right[0] == 'P' ? OptionRight.Put : OptionRight.Call);
             else
-                symbol = Security.CreateCash(contract.symbol, contract.exchange);
+                security = Security.CreateCash(contract.symbol, contract.exchange);
 
 
-            return symbol;
+            return security;
         }
 
         /// <summary>
@@ -504,9 +504,9 @@ namespace WellaRio
                 if (marketDataStrategyToTicker.ContainsKey(strategy))
                 {
                     // Both maps are cleared together so tickPrice stops routing the id.
-                    int eid = marketDataStrategyToTicker[strategy];
-                    axTws.cancelMktData(eid);
-                    marketDataTickerToStrategy.Remove(eid);
+                    int tickerId = marketDataStrategyToTicker[strategy];
+                    axTws.cancelMktData(tickerId);
+                    marketDataTickerToStrategy.Remove(tickerId);
                     marketDataStrategyToTicker.Remove(strategy);
                 }
             }
@@ -557,7 +557,7 @@ namespace WellaRio
                 historicalDataStrategyToTicker.Add(strategy, newTickerId);
 
                 // defines the bar size of the backfill
-                TimeSpan bar = TimeSpan.FromMinutes(interval);
+                TimeSpan barSize = TimeSpan.FromMinutes(interval);
                 // Picks the largest supported bar size not above the interval, e.g. 3 minutes
                 // gives "2 mins" and 20 gives "15 mins"; a day or more always gives "1 day".
                 string barSizeArg = null;
@@ -566,9 +566,9 @@ namespace WellaRio
                 else if (interval < 15) barSizeArg = "5 mins";
                 else if (interval < 30) barSizeArg = "15 mins";
                 else if (interval < 60) barSizeArg = "30 mins";
-                else if (bar < Bar.day) barSizeArg = "1 hour";
-                else if (bar < Bar.week) barSizeArg = "1 day";
-                else if (bar < Bar.month) barSizeArg = "1 day";
+                else if (barSize < Bar.day) barSizeArg = "1 hour";
+                else if (barSize < Bar.week) barSizeArg = "1 day";
+                else if (barSize < Bar.month) barSizeArg = "1 day";
                 else barSizeArg = "1 day";
 
                 // DontChange leaves durationArg null.
@@ -606,8 +606,8 @@ namespace WellaRio
             {
                 if (historicalDataStrategyToTicker.ContainsKey(strategy))
                 {
-                    int eid = historicalDataStrategyToTicker[strategy];
-                    historicalDataTickerToStrategy.Remove(eid);
+                    int tickerId = historicalDataStrategyToTicker[strategy];
+                    historicalDataTickerToStrategy.Remove(tickerId);
                     historicalDataStrategyToTicker.Remove(strategy);
                     isBackFilling = false;
                 }
@@ -621,11 +621,11 @@ namespace WellaRio
         {
             lock (trackingSyncRoot)
             {
-                foreach (var symbol in historicalDataStrategyToTicker.Keys.ToList())
+                foreach (var strategy in historicalDataStrategyToTicker.Keys.ToList())
                 {
-                    historicalDataTickerToStrategy.Remove(historicalDataStrategyToTicker[symbol]);
-                    historicalDataStrategyToTicker.Remove(symbol);
-                    symbol.RecieveHistoricalBar(null);
+                    historicalDataTickerToStrategy.Remove(historicalDataStrategyToTicker[strategy]);
+                    historicalDataStrategyToTicker.Remove(strategy);
+                    strategy.RecieveHistoricalBar(null);
                 }
                 isBackFilling = false;
             }

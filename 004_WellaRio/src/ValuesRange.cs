@@ -59,7 +59,7 @@ namespace WellaRio
             if (roundedPrice < price)
                 roundedPrice += priceUnits;
 
-            return ((decimal)sign) * roundedPrice;
+            return sign * roundedPrice;
         }
 
         public static decimal RoundDown(decimal price, decimal priceUnits)
@@ -73,7 +73,7 @@ namespace WellaRio
             if (roundedPrice == price)
                 roundedPrice -= priceUnits;
 
-            return ((decimal)sign) * roundedPrice;
+            return sign * roundedPrice;
         }
     }
 }

@@ -30,7 +30,7 @@ namespace WellaRio.AxisProvider
             this.yRange = yRange != 0 ? yRange : 100;
             this.yMaximum = this.y + this.yRange;
             this.r = r;
-            this.yScale = (decimal)this.r.Height / this.yRange;
+            this.yScale = this.r.Height / this.yRange;
         }
 
         public override int GetY(decimal y, bool fitInRange)
@@ -58,7 +58,7 @@ namespace WellaRio.AxisProvider
             {
                 return this.y;
             }
-            decimal diff = (decimal)(this.r.Bottom - y) / this.yScale;
+            decimal diff = (this.r.Bottom - y) / this.yScale;
             return diff + this.y;
         }
     }
@@ -79,7 +79,7 @@ namespace WellaRio.AxisProvider
             // yScale is in pixels per decade. Example: y 10, range 90 gives log10(100) - 1 = 1, so
             // height 200 means 200 pixels per tenfold change.
             double diff = Math.Log10((double)this.yMaximum) - (double)this.logY;
-            this.yScale = (decimal)this.r.Height / (decimal)diff;
+            this.yScale = this.r.Height / (decimal)diff;
         }
 
         public override int GetY(decimal y, bool fitInRange)
@@ -113,7 +113,7 @@ namespace WellaRio.AxisProvider
             {
                 return this.y;
             }
-            decimal diff = (decimal)(this.r.Bottom - y) / this.yScale;
+            decimal diff = (this.r.Bottom - y) / this.yScale;
             // Inverse of GetY: pixel height is turned back into decades and raised as a power of
             // 10.
             return (decimal)Math.Pow(10, (double)(diff + this.logY));
