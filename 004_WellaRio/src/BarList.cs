@@ -119,8 +119,7 @@ namespace WellaRio
             DateTime end = begin + period;
             // Empty padding bars made by ExpandToTradeSession are left out. The range is
             // half-open, from begin up to but not including end.
-            List<Bar> list = barList.Where(b => ((b.Key >= begin) && (b.Key < end) && (!b.Value.IsEmpty()))).Select(b => b.Value).ToList();
-            return list;
+            return barList.Where(b => ((b.Key >= begin) && (b.Key < end) && (!b.Value.IsEmpty()))).Select(b => b.Value).ToList();
         }
 
         public List<Bar> Get(int index, int count)
@@ -168,9 +167,7 @@ namespace WellaRio
         /// <returns></returns>
         public Bar GetLastNotEmpty()
         {
-            var sorted = barList.Where(b => !b.Value.IsEmpty()).OrderByDescending(b => b.Key).Select(b => b.Value);
-            Bar bar = sorted.FirstOrDefault();
-            return bar;
+            return barList.Where(b => !b.Value.IsEmpty()).OrderByDescending(b => b.Key).Select(b => b.Value).FirstOrDefault();
         }
 
         public int GetNotEmptyCount()
@@ -239,8 +236,7 @@ namespace WellaRio
         {
             // Scans in key order, so the first match is the earliest bar at or after dateTime.
             // Null comes back when none is found.
-            Bar b = barList.Where(b1 => (b1.Value.dateTime >= dateTime)).Select(b2 => b2.Value).FirstOrDefault();
-            return b;
+            return barList.Where(b => (b.Value.dateTime >= dateTime)).Select(b => b.Value).FirstOrDefault();
         }
 
         public int IndexOf(DateTime dateTime)
@@ -315,7 +311,6 @@ namespace WellaRio
             if (item.Interval > interval) return;
             DateTime dateTime = Bar.ToBarTime(item.dateTime, interval);
 
-            Bar barToMerge = null;
             if (!barList.ContainsKey(dateTime))
             {
                 if (Interval < Bar.dayTotalMinutes)
@@ -323,9 +318,7 @@ namespace WellaRio
                 
                 ExpandToTradeSession(dateTime);
             }
-            barToMerge = barList[dateTime];
-            
-            barToMerge.MergeBar(item, false);
+            barList[dateTime].MergeBar(item, false);
         }
 
 
