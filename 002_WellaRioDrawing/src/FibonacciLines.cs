@@ -230,8 +230,7 @@ namespace WellaRio.Drawing
         /// </summary>
         private int GetYOffset(double percent)
         {
-            Point p1 = line.P1;
-            return Math.Max(p1.Y, line.P2.Y) - (int)(Math.Abs(line.P1.Y - line.P2.Y) / 100.0 * percent);
+            return Math.Max(line.P1.Y, line.P2.Y) - (int)(Math.Abs(line.P1.Y - line.P2.Y) / 100.0 * percent);
         }
 
         public void Reset()

@@ -6,7 +6,7 @@ using WellaRio.Settings;
 namespace WellaRio.Drawing
 {
     /// <summary>
-    /// ICustomElement que implementa la funcionalidad de una línea libre
+    /// A free line between two chart points; either end or the whole line can be dragged.
     /// </summary>
     public class FreeLine : ITwoPointsElement, ICustomElement
     {

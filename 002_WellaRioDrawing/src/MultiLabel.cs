@@ -3,7 +3,7 @@ using System.Drawing;
 
 namespace WellaRio.Drawing
 {
-    public partial class MultiLabel : IDrawableElement
+    public class MultiLabel : IDrawableElement
     {
         /// <summary>
         /// Label texts and colours are matched by index; one brush is made per colour in the

@@ -64,7 +64,7 @@ namespace WellaRio.Drawing
 				// e.g. 600 px / (50 * 1.2) gives 10 labels.
 				SizeF labelSize = g.MeasureString(DateTime.MinValue.Add(new TimeSpan(10, 0, 0))
 					.ToShortTimeString(), font);
-				labelCount = (int)Axis.r.Width / (int)(labelSize.Width * 1.2);
+				labelCount = Axis.r.Width / (int)(labelSize.Width * 1.2);
 				// Counts distinct clock hours among displayed bars; finer ticks are chosen only if
 				// every hour can fit 6 or 2 labels.
 				int barCountFor1Hour = Axis.DisplayedList.Select(b => b.dateTime.Date.AddHours(b.dateTime.Hour)).Distinct().Count();
@@ -84,7 +84,7 @@ namespace WellaRio.Drawing
 			{
 				SizeF labelSize = g.MeasureString(DateTime.MinValue.Add(new TimeSpan(10, 0, 0))
 					.ToShortTimeString(), font);
-				labelCount = (int)Axis.r.Width / (int)(labelSize.Width * 1.2);
+				labelCount = Axis.r.Width / (int)(labelSize.Width * 1.2);
 				int barCountFor1Hour = Axis.DisplayedList.Select(b => b.dateTime.Date.AddHours(b.dateTime.Hour)).Distinct().Count();
 				if (barCountFor1Hour * 2 <= labelCount)
 					drawHalfHours = true;
@@ -96,7 +96,7 @@ namespace WellaRio.Drawing
 			{
 				SizeF labelSize = g.MeasureString(DateTime.MinValue.Add(new TimeSpan(10, 0, 0))
 					.ToShortTimeString(), font);
-				labelCount = (int)Axis.r.Width / (int)(labelSize.Width * 1.2);
+				labelCount = Axis.r.Width / (int)(labelSize.Width * 1.2);
 				int barCountFor1Hour = Axis.DisplayedList.Select(b => b.dateTime.Date.AddHours(b.dateTime.Hour)).Distinct().Count();
 				if (barCountFor1Hour <= labelCount)
 					drawHours = true;
@@ -106,7 +106,7 @@ namespace WellaRio.Drawing
 			{
 				SizeF labelSize = g.MeasureString(new DateTime(2000, 10, 20).ToString(TimeFormat.VeryShortDatePattern),
 					font);
-				labelCount = (int)Axis.r.Width / (int)(labelSize.Width * 1.2);
+				labelCount = Axis.r.Width / (int)(labelSize.Width * 1.2);
 				int barCount = Axis.DisplayedList.Count;
 				// Year * 100 + Month gives one key per calendar month, e.g. 201003.
 				int barCountInMonth = Axis.DisplayedList.Select(b => b.dateTime.Year * 100 + b.dateTime.Month)
@@ -121,7 +121,7 @@ namespace WellaRio.Drawing
 			{
 				SizeF labelSize = g.MeasureString(new DateTime(2000, 10, 20).ToString(TimeFormat.VeryShortDatePattern),
 					font);
-				labelCount = (int)Axis.r.Width / (int)(labelSize.Width * 1.2);
+				labelCount = Axis.r.Width / (int)(labelSize.Width * 1.2);
 				int barCount = Axis.DisplayedList.Count;
 				int barCountInMonth = Axis.DisplayedList.Select(b => b.dateTime.Year * 100 + b.dateTime.Month)
 					.Distinct().Count();
@@ -135,7 +135,7 @@ namespace WellaRio.Drawing
 			{
 				SizeF labelSize = g.MeasureString(new DateTime(2000, 10, 20).ToString(TimeFormat.VeryShortDatePattern),
 					font);
-				labelCount = (int)Axis.r.Width / (int)(labelSize.Width * 1.2);
+				labelCount = Axis.r.Width / (int)(labelSize.Width * 1.2);
 				int barCount = Axis.DisplayedList.Count;
 				if (barCount <= labelCount)
 					drawMonths = true;

@@ -40,18 +40,18 @@ namespace WellaRio.Drawing
             // A bar landing exactly on the left or right edge of the axis area is skipped, so
             // half-bars are not drawn over the border.
             if (x == Axis.r.X || x == Axis.r.Right) { brush.Dispose(); return; }
-            // Bar width is half the x scale, forced odd so it centres on x, and capped at 23.
+            // Bar width is half the x scale, forced odd so it centres on x, and capped at Bar.maxBarWidth.
             // Example: xScale 10 gives 5; xScale 12 gives 6, then 7.
-            int bw = (int)Math.Round(Axis.xScale / 2);
-            if (bw % 2 == 0) bw++;
-            if (bw > 23) bw = 23;
+            int barWidth = (int)Math.Round(Axis.xScale / 2);
+            if (barWidth % 2 == 0) barWidth++;
+            if (barWidth > Bar.maxBarWidth) barWidth = Bar.maxBarWidth;
             Rectangle r;
             // Volume bars run from the point down; the Bottom height overshoots the area and is
             // clipped by the graphics.
             if (fromXAxis)
             {
                 int y = Axis.GetY(chartPoint.y, true);
-                r = new Rectangle(x - bw / 2, y, bw, Axis.r.Bottom);
+                r = new Rectangle(x - barWidth / 2, y, barWidth, Axis.r.Bottom);
             }
             else
             {
@@ -59,7 +59,7 @@ namespace WellaRio.Drawing
                 // the zero line.
                 int y = Axis.GetY(chartPoint.y, true);
                 int yAxis = Axis.GetY(0, true);
-                r = new Rectangle(x - bw / 2, Math.Min(y, yAxis), bw, Math.Abs(yAxis - y));
+                r = new Rectangle(x - barWidth / 2, Math.Min(y, yAxis), barWidth, Math.Abs(yAxis - y));
             }
             // A zero-height bar, such as a value of exactly zero, is not filled.
             if (r.Height != 0) g.FillRectangle(brush, r.X, r.Y, r.Width, r.Height);
