@@ -86,8 +86,7 @@ namespace WellaRio.Indicators
                 values[index] = barList[0].Close;
                 return;
             }
-            decimal currentValue = Compute(values[index - 1],barList[index].Close, Period);
-            values[index] = currentValue;
+            values[index] = Compute(values[index - 1],barList[index].Close, Period);
         }
         /// <summary>
         /// One EMA step with alfa = 2 / (period + 1). For period 9, alfa is 0.2, so a last value of
@@ -102,11 +101,10 @@ namespace WellaRio.Indicators
             }
             else
             {
-                alfa = (decimal)2 / (decimal)(period + 1);
+                alfa = 2m / (period + 1);
                 alfaValues[period] = alfa;
             }
-            decimal returnValue = lastAvg + alfa * (value - lastAvg);
-            return returnValue;
+            return lastAvg + alfa * (value - lastAvg);
         }
         // public
         [Category("Display"), XmlIgnore]

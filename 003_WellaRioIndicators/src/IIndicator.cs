@@ -1,6 +1,3 @@
-#region References
-#endregion
-
 namespace WellaRio.Indicators
 {
     /// <summary>

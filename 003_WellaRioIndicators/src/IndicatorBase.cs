@@ -248,7 +248,7 @@ namespace WellaRio.Indicators
         /// </summary>
         private void SynchronizeFromDisplayIndex(int index)
         {
-            BarList obl = chart[(BaseInterval == 0) ? DisplayInterval : BaseInterval];
+            BarList baseBarList = chart[(BaseInterval == 0) ? DisplayInterval : BaseInterval];
             BarList bl = chart[displayInterval];
 
             if (axis.barList.Count == 0)
@@ -262,7 +262,7 @@ namespace WellaRio.Indicators
                 // Bar.ToBarTime rounds the display bar's time down to the source interval. For
                 // example, a display bar inside a 60-minute source bar reads that source bar's
                 // value, so each source value repeats across its display bars.
-                int lastMatch = obl.IndexOf(Bar.ToBarTime(bl[i].dateTime, obl.Interval));
+                int lastMatch = baseBarList.IndexOf(Bar.ToBarTime(bl[i].dateTime, baseBarList.Interval));
                 if (lastMatch >= valuesList[0].Count)
                     return;
                 for (int k = 0; k < indicatorValueList.Length; k++)
@@ -290,8 +290,8 @@ namespace WellaRio.Indicators
 
                 // With an empty axis the rebuild starts at 0. Otherwise it starts at the first
                 // displayed bar's position in the display list.
-                int index2 = axis.barList.Count == 0 ? 0 : bl.IndexOf(axis.DisplayedList.First());
-                SynchronizeFromDisplayIndex(index2);
+                int firstDisplayedIndex = axis.barList.Count == 0 ? 0 : bl.IndexOf(axis.DisplayedList.First());
+                SynchronizeFromDisplayIndex(firstDisplayedIndex);
                 return;
             }
 

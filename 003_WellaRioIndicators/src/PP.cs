@@ -14,7 +14,7 @@ namespace WellaRio.Indicators
     /// Overlay indicator that draws daily pivot points plus three resistance and three support
     /// levels; each bar carries the levels computed from the previous day's high, low and close.
     /// </summary>
-    [global::System.Serializable]
+    [Serializable]
     public class PP : IndicatorBase
     {
         #region Constants
@@ -280,7 +280,7 @@ namespace WellaRio.Indicators
         
         [Category("Display")]
         [XmlIgnore]
-        [global::System.ComponentModel.DefaultValue(typeof(Color), "Red")]
+        [DefaultValue(typeof(Color), "Red")]
         public Color PPColor
         {
             get { return ppColor; }
@@ -299,7 +299,7 @@ namespace WellaRio.Indicators
 
         [Category("Display")]
         [XmlIgnore]
-        [global::System.ComponentModel.DefaultValue(typeof(Color), "Blue")]
+        [DefaultValue(typeof(Color), "Blue")]
         public Color ResistanceColor
         {
             get { return resistanceColor; }
@@ -316,7 +316,7 @@ namespace WellaRio.Indicators
 
         [Category("Display")]
         [XmlIgnore]
-        [global::System.ComponentModel.DefaultValue(typeof(Color), "Green")]
+        [DefaultValue(typeof(Color), "Green")]
         public Color SupportColor
         {
             get { return supportColor; }

@@ -158,8 +158,7 @@ namespace WellaRio.Indicators
                 EP = value;
                 alfa = (float) Math.Min(alfa + this.alfa, maximumAlfa);
             }
-            decimal returnValue = lastSAR + (decimal)alfa * (EP-lastSAR);
-            return returnValue;
+            return lastSAR + (decimal)alfa * (EP-lastSAR);
         }
         // public
         [Category("Display")]

@@ -14,7 +14,7 @@ namespace WellaRio.Indicators
     /// Relative strength index from 0 to 100, drawn in its own pane; values start at 50 until
     /// Period bars are available.
     /// </summary>
-    [global::System.Serializable]
+    [Serializable]
     public class RSI : IndicatorBase
     {
         #region Constants

@@ -84,17 +84,14 @@ namespace WellaRio.Indicators
             if (index < Period)
             {
                 // we are still early on in the list, lets compute over all values, (from 0 to index)
-                decimal sma = Compute(barList.Select(b => b.Close).Take(index + 1).ToArray());
-                values[index] = sma;
+                values[index] = Compute(barList.Select(b => b.Close).Take(index + 1).ToArray());
                 return;
             }
             // Once a full window exists, the oldest close drops out and the new one enters. The
             // first rolling step uses the average of closes 0 to Period−1 as its previous value,
             // so the window stays exactly Period long. If empty bars were copied forward, they are
             // not re-weighted here.
-            decimal currentValue = Compute(values[index-1],barList[index].Close, barList[index - Period].Close,Period);
-
-            values[index] = currentValue;
+            values[index] = Compute(values[index-1],barList[index].Close, barList[index - Period].Close,Period);
 
             
         }
@@ -110,8 +107,7 @@ namespace WellaRio.Indicators
         /// </summary>
         public static decimal Compute(decimal lastAvg, decimal value, decimal valueBeforePeriod, int period)
         {
-            decimal returnValue = lastAvg - ((decimal)valueBeforePeriod / (decimal)period) + ((decimal)value / (decimal)period);
-            return returnValue;
+            return lastAvg - valueBeforePeriod / period + value / period;
         }
         // public
 

@@ -14,7 +14,7 @@ namespace WellaRio.Indicators
     /// True strength index: a double-smoothed price change divided by the double-smoothed absolute
     /// change, scaled by 100. It has a signal EMA and a histogram of their difference.
     /// </summary>
-    [global::System.Serializable]
+    [Serializable]
     public class TSI : IndicatorBase
     {
         #region Constants
