@@ -109,59 +109,59 @@ namespace WellaRio.Indicators
             if (index == 0)
             {
                 // Typical price is (High + Low + Close) / 3, e.g. H=14, L=9, C=13 gives 12.
-                decimal tmpValue = (chain[index].High + chain[index].Low + chain[index].Close) / 3;
-                tpValues[index] = tmpValue;
-                smaTPValues[0] = tmpValue;
+                decimal typicalPrice = (chain[index].High + chain[index].Low + chain[index].Close) / 3;
+                tpValues[index] = typicalPrice;
+                smaTPValues[0] = typicalPrice;
                 values[0] = 0;
                 return;
             }
 
             if (index < _period)
             {
-                decimal tmpValue1 = (chain[index].High + chain[index].Low + chain[index].Close) / 3;
-                tpValues[index] = tmpValue1;
+                decimal typicalPrice = (chain[index].High + chain[index].Low + chain[index].Close) / 3;
+                tpValues[index] = typicalPrice;
 
                 // Before a full period exists, the average is taken over all typical prices so far
                 // (index+1 values).
-                decimal tmpValue2 = SMA.Compute(tpValues.Take(index + 1).ToArray());
-                smaTPValues[index] = tmpValue2;
+                decimal typicalPriceAverage = SMA.Compute(tpValues.Take(index + 1).ToArray());
+                smaTPValues[index] = typicalPriceAverage;
 
-                decimal tmpValue3 = 0;
+                decimal deviationSum = 0;
                 // The mean deviation is each bar's distance from the current average, over the
                 // index+1 values there are so far.
                 for (int i = 0; i <= index; i++)
                 {
-                    tmpValue3 += System.Math.Abs(tpValues[i] - tmpValue2);
+                    deviationSum += System.Math.Abs(tpValues[i] - typicalPriceAverage);
                 }
-                decimal tmpValue4 = tmpValue3 / (index + 1);
+                decimal meanDeviation = deviationSum / (index + 1);
 
                 // 0.015 is the usual CCI scale factor. Flat prices have no deviation and give 0.
-                decimal CCI1 = tmpValue4 == 0 ? 0 : (tmpValue1 - tmpValue2) / (0.015m * tmpValue4);
-                values[index] = CCI1;
+                decimal cci = meanDeviation == 0 ? 0 : (typicalPrice - typicalPriceAverage) / (0.015m * meanDeviation);
+                values[index] = cci;
                 return;
             }
             else
             {
-                decimal tmpValue1 = (chain[index].High + chain[index].Low + chain[index].Close) / 3;
-                tpValues[index] = tmpValue1;
+                decimal typicalPrice = (chain[index].High + chain[index].Low + chain[index].Close) / 3;
+                tpValues[index] = typicalPrice;
 
                 // Rolling update of the average: the newest typical price goes in and the one
                 // _period bars back drops out, so it needs all earlier slots already filled in
                 // order.
-                decimal tmpValue2 = SMA.Compute(smaTPValues[index - 1], tmpValue1, tpValues[index - _period], _period);
-                smaTPValues[index] = tmpValue2;
+                decimal typicalPriceAverage = SMA.Compute(smaTPValues[index - 1], typicalPrice, tpValues[index - _period], _period);
+                smaTPValues[index] = typicalPriceAverage;
 
-                decimal tmpValue3 = 0;
+                decimal deviationSum = 0;
                 // Deviation window covers the last _period bars, index-_period+1 to index,
                 // measured from the current average.
                 for (int i = index - _period + 1; i <= index; i++)
                 {
-                    tmpValue3 += System.Math.Abs(tpValues[i] - tmpValue2);
+                    deviationSum += System.Math.Abs(tpValues[i] - typicalPriceAverage);
                 }
-                decimal tmpValue4 = tmpValue3 / _period;
+                decimal meanDeviation = deviationSum / _period;
 
-                decimal CCI1 = tmpValue4 == 0 ? 0 : (tmpValue1 - tmpValue2) / (0.015m * tmpValue4);
-                values[index] = CCI1;
+                decimal cci = meanDeviation == 0 ? 0 : (typicalPrice - typicalPriceAverage) / (0.015m * meanDeviation);
+                values[index] = cci;
                 return;
             }
         }

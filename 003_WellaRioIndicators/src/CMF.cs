@@ -61,9 +61,9 @@ namespace WellaRio.Indicators
 
         protected override void Compute(int index)
         {
-            BarList chart = this.chart[this.BaseInterval == 0 ? this.DisplayInterval : this.BaseInterval];
+            BarList bars = this.chart[this.BaseInterval == 0 ? this.DisplayInterval : this.BaseInterval];
             if (index < 0) return;
-            if (index >= chart.Count) return;
+            if (index >= bars.Count) return;
 
             // Both lists grow together so adValues and cmfValues always have the same length as
             // the computed bar count.
@@ -80,7 +80,7 @@ namespace WellaRio.Indicators
 
             // An empty bar has no money flow of its own and copies the ratio from the previous
             // bar.
-            if (chart[index].IsEmpty())
+            if (bars[index].IsEmpty())
             {
                 if (index == 0) return;
                 adValues[index] = 0;
@@ -89,13 +89,13 @@ namespace WellaRio.Indicators
             }
 
             // update AD values
-            decimal tmpValue1 = AD.ComputeEQS(chart[index]);
+            decimal moneyFlowVolume = AD.ComputeEQS(bars[index]);
             
             // Each slot holds that bar's own money-flow volume, not a running total, so the window
             // sums below can add them directly.
-            adValues[index] = tmpValue1;
+            adValues[index] = moneyFlowVolume;
 
-            decimal tmpValue2;
+            decimal cmf;
 
             // update CMF values
             if (index < _period)
@@ -103,22 +103,22 @@ namespace WellaRio.Indicators
                 // Before a full period exists, the numerator sums every bar from 0 to index while
                 // the denominator is the volume from GetLast(index, _period), the same bars. A zero
                 // volume total has no flow either and gives 0.
-                decimal volume = chart.GetLast(index, _period).Sum(b => b.Volume);
-                tmpValue2 = volume == 0 ? 0 : adValues.Take(index + 1).Sum() / volume;
+                decimal volume = bars.GetLast(index, _period).Sum(b => b.Volume);
+                cmf = volume == 0 ? 0 : adValues.Take(index + 1).Sum() / volume;
             }
             else
             {
                 // Once index reaches the period, exactly the last _period money-flow values
                 // (index-_period+1 to index) are summed and divided by the same window's total
                 // volume. Example: period 21 at index 30 uses bars 10..30.
-                decimal volume = chart.GetLast(index, _period).Sum(b => b.Volume);
-                tmpValue2 = volume == 0 ? 0 : adValues
+                decimal volume = bars.GetLast(index, _period).Sum(b => b.Volume);
+                cmf = volume == 0 ? 0 : adValues
                         .Skip(index - _period + 1)
                         .Take(_period)
                         .Sum() / volume;
             }
 
-            cmfValues[index] = tmpValue2;
+            cmfValues[index] = cmf;
         }
 
         #region Properties
