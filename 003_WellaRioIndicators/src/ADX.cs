@@ -57,14 +57,14 @@ namespace WellaRio.Indicators
         }
         protected override void Compute(int index)
         {
-            BarList obl = chart[(BaseInterval == 0) ? DisplayInterval : BaseInterval];
+            BarList baseBarList = chart[(BaseInterval == 0) ? DisplayInterval : BaseInterval];
 
             if (index < 0)
                 return;
-            if (index >= obl.Count)
+            if (index >= baseBarList.Count)
                 return;
 
-            // Ouverture d'une nouvelle bar
+            // A new bar opens
             if (index == adxValues.Count)
             {
                 // Capacity grows in steps of 100 on all lists at once, so they stay the same
@@ -87,14 +87,14 @@ namespace WellaRio.Indicators
             }
 
             // An empty first bar keeps the zero placeholders.
-            if (obl[index].IsEmpty() && index == 0)
+            if (baseBarList[index].IsEmpty() && index == 0)
                 return;
 
             if (index != 0)
             {
                 // If the current or previous bar is empty, the previous values are carried forward
                 // so the averages are not fed a gap.
-                if (obl[index].IsEmpty() || obl[index - 1].IsEmpty())
+                if (baseBarList[index].IsEmpty() || baseBarList[index - 1].IsEmpty())
                 {
                     adxValues[index] = adxValues[index - 1];
                     plusDMValues[index] = plusDMValues[index - 1];
@@ -110,15 +110,15 @@ namespace WellaRio.Indicators
             {
                 // +DM is the rise of the high and -DM the drop of the low, each clamped at 0. Both
                 // are smoothed with an EMA over Period.
-                decimal plusDM = EMA.Compute(plusDMValues[index - 1], Math.Max(obl[index].High - obl[index - 1].High, 0), Period); 
-                decimal minusDM = EMA.Compute(minusDMValues[index - 1], Math.Max(obl[index - 1].Low - obl[index].Low, 0), Period);
+                decimal plusDM = EMA.Compute(plusDMValues[index - 1], Math.Max(baseBarList[index].High - baseBarList[index - 1].High, 0), Period); 
+                decimal minusDM = EMA.Compute(minusDMValues[index - 1], Math.Max(baseBarList[index - 1].Low - baseBarList[index].Low, 0), Period);
 
                 plusDMValues[index] = plusDM;
                 minusDMValues[index] = minusDM;
 
                 // The true range is smoothed the same way. It goes through ATR.Compute with the
                 // same Period, not ATR's fixed 14-bar smoothing.
-                decimal tr = ATR.Compute(trValues[index - 1], obl[index - 1].Close, obl[index].High, obl[index].Low, Period);
+                decimal tr = ATR.Compute(trValues[index - 1], baseBarList[index - 1].Close, baseBarList[index].High, baseBarList[index].Low, Period);
 
                 trValues[index] = tr;
 

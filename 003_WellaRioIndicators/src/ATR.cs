@@ -37,14 +37,14 @@ namespace WellaRio.Indicators
         }
         protected override void Compute(int index)
         {
-            BarList obl = chart[(BaseInterval == 0) ? DisplayInterval : BaseInterval];
+            BarList baseBarList = chart[(BaseInterval == 0) ? DisplayInterval : BaseInterval];
 
             if (index < 0)
                 return;
-            if (index >= obl.Count)
+            if (index >= baseBarList.Count)
                 return;
 
-            // Ouverture d'une nouvelle bar
+            // A new bar opens
             if (index == values.Count)
             {
                 if (values.Count == values.Capacity)
@@ -52,12 +52,12 @@ namespace WellaRio.Indicators
                 values.Add(0);
             }
 
-            if (obl[index].IsEmpty() && index == 0)
+            if (baseBarList[index].IsEmpty() && index == 0)
                 return;
 
             if (index != 0)
             {
-                if (obl[index].IsEmpty() || obl[index - 1].IsEmpty())
+                if (baseBarList[index].IsEmpty() || baseBarList[index - 1].IsEmpty())
                 {
                     values[index] = values[index - 1];
                     return;
@@ -68,12 +68,12 @@ namespace WellaRio.Indicators
             {
                 // The first bar has no previous close. ComputeTR then substitutes the high, giving
                 // high − low.
-                decimal TR = ComputeTR(0, obl[index].High, obl[index].Low);
+                decimal TR = ComputeTR(0, baseBarList[index].High, baseBarList[index].Low);
                 values[index] = TR;
             }
             else
             {
-                decimal TR = ComputeTR(obl[index - 1].Close, obl[index].High, obl[index].Low);
+                decimal TR = ComputeTR(baseBarList[index - 1].Close, baseBarList[index].High, baseBarList[index].Low);
 
                 // Wilder's average with a fixed length of 14. For example, a previous value of 2
                 // and a TR of 16 give (26 + 16) / 14 = 3.

@@ -55,14 +55,14 @@ namespace WellaRio.Indicators
         }
         protected override void Compute(int index)
         {
-            BarList obl = chart[(BaseInterval == 0) ? DisplayInterval : BaseInterval];
+            BarList baseBarList = chart[(BaseInterval == 0) ? DisplayInterval : BaseInterval];
 
             if (index < 0)
                 return;
-            if (index >= obl.Count)
+            if (index >= baseBarList.Count)
                 return;
 
-            // Ouverture d'une nouvelle bar
+            // A new bar opens
             if (index == middleBandValues.Count)
             {
                 if (middleBandValues.Count == middleBandValues.Capacity)
@@ -77,7 +77,7 @@ namespace WellaRio.Indicators
             }
 
             // An empty bar repeats the previous band values, or keeps zero placeholders on bar 0.
-            if (obl[index].IsEmpty())
+            if (baseBarList[index].IsEmpty())
             {
                 if (index == 0)
                     return;
@@ -90,9 +90,9 @@ namespace WellaRio.Indicators
             if (index == 0)
             {
                 // A single close has no spread, so all three bands start at that close.
-                middleBandValues[0] = obl[0].Close;
-                upperBandValues[0] = obl[0].Close;
-                lowerBandValues[0] = obl[0].Close;
+                middleBandValues[0] = baseBarList[0].Close;
+                upperBandValues[0] = baseBarList[0].Close;
+                lowerBandValues[0] = baseBarList[0].Close;
                 return;
             }
 
@@ -100,7 +100,7 @@ namespace WellaRio.Indicators
             // from bar 0 to this index.
             if (index < Period1)
             {
-                decimal middleValue = SMA.Compute(obl.Select(b => b.Close).Take(index + 1).ToArray());
+                decimal middleValue = SMA.Compute(baseBarList.Select(b => b.Close).Take(index + 1).ToArray());
                 middleBandValues[index] = middleValue;
 
                 decimal stddev = StdDev(index);
@@ -115,7 +115,7 @@ namespace WellaRio.Indicators
             {
                 // The running SMA update uses the previous mean, the new close and the value
                 // Period1 bars back.
-                decimal middleValue = SMA.Compute(middleBandValues[index - 1], obl[index].Close, obl[index - Period1].Close, Period1);
+                decimal middleValue = SMA.Compute(middleBandValues[index - 1], baseBarList[index].Close, baseBarList[index - Period1].Close, Period1);
                 middleBandValues[index] = middleValue;
 
                 decimal stddev = StdDev(index);
