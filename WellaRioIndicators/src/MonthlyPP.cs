@@ -32,7 +32,7 @@ namespace WellaRio.Indicators
 		/// </summary>
 		List<int> dates = new List<int>();
 		DashStyle dashStyle;
-		int baseInterval = (int)Bar.month.TotalMinutes;
+		int baseInterval = Bar.monthTotalMinutes;
 		int backFillExtraBars = 2;
 		Color ppColor = Color.Red;
 		Color resistanceColor = Color.Blue;
