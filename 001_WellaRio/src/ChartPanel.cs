@@ -92,12 +92,11 @@ namespace WellaRio
 
             //Create a base rectangle for all the chart elements
             Rectangle rect = this.ClientRectangle;
-            // The 75 and 70 subtracted here equal leftBorder+rightBorder and
-            // topBorder+bottomBorder, so a 400x300 client gives a 325x230 chart rectangle; change
-            // them together with the border constants.
+            // The borders are taken off each side, so a 400x300 client gives a 325x230 chart
+            // rectangle.
             this.chartRect = new Rectangle(new Point(rect.Location.X + ChartPanel.leftBorder,
                                                      rect.Location.Y + ChartPanel.topBorder),
-                                           new Size(rect.Size.Width - 75, rect.Size.Height - 70));
+                                           new Size(rect.Size.Width - (leftBorder + rightBorder), rect.Size.Height - (topBorder + bottomBorder)));
 
             // The time axis fills the 44 pixels under the chart, one less than bottomBorder
             // because it starts one pixel below chartRect.Bottom.

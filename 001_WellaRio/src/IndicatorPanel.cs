@@ -112,9 +112,9 @@ namespace WellaRio
 
             // Default axis
             Rectangle rect = ClientRectangle;
-            // The 75 is leftBorder plus rightBorder, and the 12 is topBorder plus bottomBorder. A
-            // 100x60 panel gives a 25x48 chart area at (15,6).
-            chartRect = new Rectangle(new Point(rect.Location.X + leftBorder, rect.Location.Y + topBorder), new Size(rect.Size.Width - 75, rect.Size.Height - 12));
+            // The borders are taken off each side, so a 100x60 panel gives a 25x48 chart area at
+            // (15,6).
+            chartRect = new Rectangle(new Point(rect.Location.X + leftBorder, rect.Location.Y + topBorder), new Size(rect.Size.Width - (leftBorder + rightBorder), rect.Size.Height - (topBorder + bottomBorder)));
             valueAxisRect = new Rectangle(new Point(chartRect.Right, chartRect.Y), new Size(rightBorder, chartRect.Height));
             // This is a placeholder axis from 0 with a span of 100. Indicators refresh against it
             // before their value range is known.
@@ -180,15 +180,15 @@ namespace WellaRio
 
             // Indicator values label
             List<string> valueLabelList = new List<string>();
-            List<Color> colorInidcatorValues = new List<Color>();
+            List<Color> indicatorValueColors = new List<Color>();
             foreach (IIndicator ind in indicators)
             {
                 valueLabelList.AddRange(ind.IndicatorValueList.Select(vl => vl.Name));
                 // The colour of a value's first element is used, or the default Color if it has
                 // none.
-                colorInidcatorValues.AddRange(ind.IndicatorValueList.Select(vl => vl.Elements.Select(c => c.Color).FirstOrDefault()));
+                indicatorValueColors.AddRange(ind.IndicatorValueList.Select(vl => vl.Elements.Select(c => c.Color).FirstOrDefault()));
             }
-            elements.Add(new MultiLabel(valueLabelList.ToArray(), colorInidcatorValues.ToArray(), new Rectangle(rect.Location.X + 6, rect.Location.Y + 6, 100, 16), Window.Font));
+            elements.Add(new MultiLabel(valueLabelList.ToArray(), indicatorValueColors.ToArray(), new Rectangle(rect.Location.X + 6, rect.Location.Y + 6, 100, 16), Window.Font));
 
             // Add extra cursors
             elements.AddRange(cursorElements);
