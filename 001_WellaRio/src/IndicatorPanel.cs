@@ -167,8 +167,8 @@ namespace WellaRio
             // here and appended afterwards, so each is reset once.
             foreach (ICustomElement element in simpleStudyElements)
             {
-                ((IDrawableElement)element).Axis = axis;
-                ((IDrawableElement)element).Reset();
+                element.Axis = axis;
+                element.Reset();
             }
             elements.AddRange(simpleStudyElements.Cast<IDrawableElement>());
 
@@ -262,7 +262,7 @@ namespace WellaRio
             {
                 PropertiesWindow window = new PropertiesWindow(mouseOverElement, mouseOverElement.Name);
                 if (window.ShowDialog() == DialogResult.OK)
-                    ((IDrawableElement)mouseOverElement).Reset();
+                    mouseOverElement.Reset();
             }
             Refresh();
         }
@@ -272,7 +272,7 @@ namespace WellaRio
             if (mouseOverElement == null)
                 return;
 
-            elements.Remove((IDrawableElement)mouseOverElement);
+            elements.Remove(mouseOverElement);
             simpleStudyElements.Remove(mouseOverElement);
             // Cleared so later menu actions cannot refer to the removed element.
             mouseOverElement = null;
