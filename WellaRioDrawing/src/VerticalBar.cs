@@ -40,11 +40,8 @@ namespace WellaRio.Drawing
             // A bar landing exactly on the left or right edge of the axis area is skipped, so
             // half-bars are not drawn over the border.
             if (x == Axis.r.X || x == Axis.r.Right) { brush.Dispose(); return; }
-            // Bar width is half the x scale, forced odd so it centres on x, and capped at Bar.maxBarWidth.
-            // Example: xScale 10 gives 5; xScale 12 gives 6, then 7.
-            int barWidth = (int)Math.Round(Axis.xScale / 2);
-            if (barWidth % 2 == 0) barWidth++;
-            if (barWidth > Bar.maxBarWidth) barWidth = Bar.maxBarWidth;
+            // The same width as a price bar: half the x scale, forced odd so it centres on x.
+            int barWidth = Bar.GetWidth(Axis);
             Rectangle r;
             // Volume bars run from the point down; the Bottom height overshoots the area and is
             // clipped by the graphics.
